@@ -1,0 +1,6 @@
+using System.Xml.Serialization;
+using Renridor.CardioGX.Engine.Diagnostics;
+
+namespace Renridor.CardioGX.Engine.Calculations
+{
+}
