@@ -161,6 +161,7 @@ namespace Renridor.CardioGX.Settings
 
         private static void SetDefaultDataDirectorySecurity(string path)
         {
+            if (Environment.OSVersion.Platform == PlatformID.Unix) return; // no Windows ACLs under Mono
             AddDirectorySecurity(path, new SS.SecurityIdentifier(SS.WellKnownSidType.BuiltinUsersSid, null), System.Security.AccessControl.FileSystemRights.FullControl, AccessControlType.Allow);
             AddDirectorySecurity(path, new SS.SecurityIdentifier(SS.WellKnownSidType.BuiltinAdministratorsSid, null), System.Security.AccessControl.FileSystemRights.FullControl, AccessControlType.Allow);
             AddDirectorySecurity(path, new SS.SecurityIdentifier(SS.WellKnownSidType.NetworkServiceSid, null), System.Security.AccessControl.FileSystemRights.FullControl, AccessControlType.Allow);
@@ -168,6 +169,7 @@ namespace Renridor.CardioGX.Settings
 
         internal static void SetDefaultDataFileSecurity(string path)
         {
+            if (Environment.OSVersion.Platform == PlatformID.Unix) return; // no Windows ACLs under Mono
             AddFileSecurity(path, new SS.SecurityIdentifier(SS.WellKnownSidType.BuiltinUsersSid, null), System.Security.AccessControl.FileSystemRights.FullControl, AccessControlType.Allow);
             AddFileSecurity(path, new SS.SecurityIdentifier(SS.WellKnownSidType.BuiltinAdministratorsSid, null), System.Security.AccessControl.FileSystemRights.FullControl, AccessControlType.Allow);
             AddFileSecurity(path, new SS.SecurityIdentifier(SS.WellKnownSidType.NetworkServiceSid, null), System.Security.AccessControl.FileSystemRights.FullControl, AccessControlType.Allow);
