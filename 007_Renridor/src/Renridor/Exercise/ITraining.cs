@@ -16,8 +16,8 @@ namespace Renridor.Exercise
         /// Holds the heart-rate range of the workout, while HR_limits holds the zone limits.
         /// </summary>
         Renridor.RangeHeartrate Heartrate { get; set; }
-        List<Renridor.LimitHeartrate> HR_limits { get; set; }
-        List<Renridor.Samples> Samples { get; set; }
+        List<Renridor.Exercise.LimitHeartrate> HR_limits { get; set; }
+        List<Renridor.Exercise.Samples> Samples { get; set; }
         System.Nullable<DateTime> Start { get; set; }
         Renridor.User User { get; set; }
     }

@@ -8,10 +8,10 @@ namespace RenridorMath.Interface
         /// Kept for existing callers; new code calls CalculateTrainingSummary.
         /// </summary>
         [Obsolete("use method CalculateTrainingSummary")]
-        Renridor.Execution CalculateTrainingFeedback(ref Renridor.Exercise.Training exercise);
+        Execution CalculateTrainingFeedback(ref Renridor.Exercise.Training exercise);
         /// <summary>
         /// The ref parameter lets the method replace the caller's Training instance.
         /// </summary>
-        Renridor.Execution CalculateTrainingSummary(ref Renridor.Exercise.Training exercise);
+        Execution CalculateTrainingSummary(ref Renridor.Exercise.Training exercise);
     }
 }
