@@ -16,7 +16,9 @@ namespace Renridor.CardioGX.Engine
         /// <summary>
         /// Player with not defined sex
         /// </summary>
-        NotDefined = 2
+        NotDefined = 2,
+
+        MALE = Male
     }
 
     /// <summary>

@@ -112,7 +112,7 @@ namespace Renridor.CardioGX.Engine.Calculations
                     outRRlist.AddRange(curve_data.outRRlist);
                 }
             }
-            catch (Diagnostics.Team2EngineException ex)
+            catch (Team2EngineException ex)
             {
                 Diagnostics.Logger.HandleException(ex);
             }

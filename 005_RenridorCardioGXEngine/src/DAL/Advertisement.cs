@@ -5,7 +5,6 @@ namespace Renridor.CardioGX.Engine.DAL
     using System.Data.SQLite;
     using System.IO;
     using Renridor.CardioGX.Engine.Database;
-    using Zalvavik.CardioGX.Engine.DAL;
 
     /// <summary>
     /// Represents an Advertisement

@@ -46,7 +46,11 @@ namespace Renridor.CardioGX.Engine.DAL
         /// <summary>
         /// Anaerobic threshold
         /// </summary>
-        AnaerobicThreshold = 3
+        AnaerobicThreshold = 3,
+
+        HRMax = HRmax,
+        Feeling = HRmax,
+        Custom = AnaerobicThreshold
     }
 
 

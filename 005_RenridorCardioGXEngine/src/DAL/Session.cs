@@ -1,7 +1,6 @@
 using System;
 using System.Data;
 using System.Data.SQLite;
-using Team2.Service;
 using Renridor.CardioGX.Engine.DAL.SelectCommands;
 
 namespace Renridor.CardioGX.Engine.DAL

@@ -4,7 +4,6 @@ using System.Data.Common;
 using System.Data.SQLite;
 using System.Drawing;
 using Renridor.CardioGX.Engine.Database;
-using Renridor.CardioGX.Engine.Session;
 
 namespace Renridor.CardioGX.Engine.DAL
 {

@@ -75,7 +75,7 @@ namespace Renridor.CardioGX.Engine.DAL
             // are never rejected, even if the same instance or name is added twice.
             if( sessionType.Id != null )
             {
-                if( FindById( (long)sessionType.Id ) != null )
+                if( FindById( sessionType.Id.Value ) != null )
                 {
                     throw new Team2EngineException( "Can't add Session. Dublicate SessionType exists" );
                 }

@@ -2,9 +2,6 @@ using System;
 using System.Data;
 using System.Data.SQLite;
 using System.Drawing;
-using Team2.InnerContracts.Business.Enums;
-using Team2.InnerContracts.Utils;
-using Team2.Utils;
 
 
 namespace Renridor.CardioGX.Engine.DAL

@@ -9,7 +9,6 @@ using System.Text;
 using System.Threading;
 using Renridor.CardioGX.Engine.Diagnostics;
 using Renridor.CardioGX.Engine.Installer;
-using MMU = Renridor.CardioGX.Engine.MainModuleUtilities;
 using Renridor.CardioGX.Settings;
 using Renridor.CardioGX.Engine.DAL;
 using System.IO;
@@ -44,7 +43,7 @@ namespace Renridor.CardioGX.Engine.Database
             // The SessionTool application works on an in-memory database. In that mode the
             // hardware schema is installed into the same connection instead of being attached from
             // a file.
-            _createDbInMemory = (MMU.Application == MainModuleUtilities.CardioGXApplication.SessionTool);
+            _createDbInMemory = (MMU.Application == MMU.CardioGXApplication.SessionTool);
             _connectionPool = new Stack<DbConnection>();
             _transactionPool = new List<Transaction>();
             // The file name always comes from the settings connection string, even in memory mode,

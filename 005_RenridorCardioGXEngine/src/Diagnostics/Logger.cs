@@ -1,7 +1,7 @@
 using System;
 using System.Diagnostics;
 using System.IO;
-using MMU;
+using static Renridor.CardioGX.Engine.MMU;
 
 namespace Renridor.CardioGX.Engine.Diagnostics
 {

@@ -1,5 +1,4 @@
 using System;
-using Renridor.Team2.CommunicationService.Interface;
 using System.Data;
 using Renridor.CardioGX.Engine.DAL;
 using Renridor.CardioGX.Engine.Database;

@@ -40,7 +40,7 @@ namespace Renridor.CardioGX.Engine.Hardware
         {
             get
             {
-                foreach (IBaseStation bs in this)
+                foreach (IBaseStation bs in (IEnumerable<IBaseStation>)this)
                     if (bs.IsMaster)
                         return bs;
 

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.ServiceModel;
 using System.IO;
-using Team2InnerContracts.Interface;
 using Renridor.CardioGX.Engine.Database;
 using Renridor.CardioGX.Engine.DAL;
 using Renridor.CardioGX.Engine.Diagnostics;
@@ -27,7 +26,7 @@ namespace Renridor.CardioGX.Engine.Hardware
         IHardwareManagerReadOnlyBatteries,
         IHardwareManagerService,
         IHardwareManagerReadOnlyService,
-        Renridor.Team2.Communication.Interface.ITeam2InnerServiceHandler,
+        ITeam2InnerServiceHandler,
         IDisposable,
         IHardwareManagerTransmitters,
         IHardwareManagerReadOnlyTransmitters
@@ -2209,7 +2208,7 @@ namespace Renridor.CardioGX.Engine.Hardware
                             ConnectionsUpdate(true);
 
                         if (isMemoryFull)
-                            MMU.Instance.Events_OnTransmitterLowMemory(transmitter, null);
+                            MMU.Instance.Events_OnTransmitterLowMemory.Invoke(transmitter, null);
 
                     }
                     catch (Exception ex)
@@ -2381,7 +2380,7 @@ namespace Renridor.CardioGX.Engine.Hardware
                                 // Reset happens inside the session, after Delete and before the
                                 // team list is regenerated, so the removed transmitter is left out
                                 // of the regenerated list.
-                                transmitter.Reset();
+                                ((Transmitter)transmitter).Reset();
 
                                 if (BaseStations.Connected != null)
                                     BaseStations.Connected.TeamList = Transmitters.GenerateTeamlistForBaseStation();
@@ -2727,7 +2726,7 @@ namespace Renridor.CardioGX.Engine.Hardware
         {
         }
 
-        public void _OnTransmitterException(object sender, EventArgs<Team2.Communication.Interface.Team2TransmitterException> e)
+        public void _OnTransmitterException(object sender, EventArgs<Team2TransmitterException> e)
         {
         }
 
@@ -3434,7 +3433,7 @@ namespace Renridor.CardioGX.Engine.Hardware
             RuntimeInformationUpdate();
         }
 
-        public void _OnBaseStationCommunicationState(object sender, Team2.Communication.Interface.CommunicationStateAddressEventArgs e)
+        public void _OnBaseStationCommunicationState(object sender, CommunicationStateAddressEventArgs e)
         {
             bool isAvailable = (e.State == System.ServiceModel.CommunicationState.Opened);
             // Changes only the BaseStation bit of Available and leaves any other device bits as
@@ -3588,12 +3587,12 @@ namespace Renridor.CardioGX.Engine.Hardware
                 _onBaseStationResponse(this, e);
         }
 
-        public void _OnBaseStationsErrorResponse(object sender, Team2.Communication.Interface.BaseStationsErrorResponseEventArgs e)
+        public void _OnBaseStationsErrorResponse(object sender, BaseStationsErrorResponseEventArgs e)
         {
             ClearLatestFinderMessage();
         }
 
-        public void _OnBaseStationsFinderResponse(object sender, Team2.Communication.Interface.BaseStationsFinderResponseEventArgs e)
+        public void _OnBaseStationsFinderResponse(object sender, BaseStationsFinderResponseEventArgs e)
         {
             LatestFinderMessage = null;
 
@@ -3661,7 +3660,7 @@ namespace Renridor.CardioGX.Engine.Hardware
             return true;
         }
 
-        public void _OnBaseStationStartClient(object sender, Team2.Communication.Interface.CommunicationStateAddressSNExtEventArgs e)
+        public void _OnBaseStationStartClient(object sender, CommunicationStateAddressSNExtEventArgs e)
         {
             // A client counts as connected only when it opened with no error code, message or
             // exception; otherwise Connected stays unchanged.
@@ -3673,7 +3672,7 @@ namespace Renridor.CardioGX.Engine.Hardware
             }
         }
 
-        public void _OnBaseStationStopClient(object sender, Team2.Communication.Interface.CommunicationStateExceptionEventArgs e)
+        public void _OnBaseStationStopClient(object sender, CommunicationStateExceptionEventArgs e)
         {
         }
 
@@ -3687,13 +3686,13 @@ namespace Renridor.CardioGX.Engine.Hardware
         #endregion //HandlerFunction baseStations
 
         #region HandlerFunction dongle
-        public void _OnDongleAddress(object sender, Team2.Communication.Interface.AddressEventArgs e)
+        public void _OnDongleAddress(object sender, AddressEventArgs e)
         {
         }
-        public void _OnDongleStartServer(object sender, Team2.Communication.Interface.CommunicationStateExceptionExtAddressEventArgs e)
+        public void _OnDongleStartServer(object sender, CommunicationStateExceptionExtAddressEventArgs e)
         {
         }
-        public void _OnDongleStopServer(object sender, Team2.Communication.Interface.CommunicationStateExceptionExtEventArgs e)
+        public void _OnDongleStopServer(object sender, CommunicationStateExceptionExtEventArgs e)
         {
         }
         #endregion //HandlerFunction dongle

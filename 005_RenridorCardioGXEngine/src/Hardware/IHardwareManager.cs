@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using Renridor.Team2.Communication.Interface;
-using Renridor.Team2.Contracts;
 
 namespace Renridor.CardioGX.Engine.Hardware
 {

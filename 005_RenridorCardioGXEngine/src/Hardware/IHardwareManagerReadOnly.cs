@@ -1,7 +1,5 @@
 using System;
 using Renridor.Team2.Communication.Interface;
-using Renridor.Team2.Service.Interface;
-using Renridor.Team2.Service;
 
 namespace Renridor.CardioGX.Engine.Hardware
 {

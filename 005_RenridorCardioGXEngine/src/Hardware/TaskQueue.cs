@@ -7,7 +7,6 @@ using Renridor.CardioGX.Engine.Diagnostics;
 using Renridor.CardioGX.Utilities;
 using Renridor.Team2.Communication;
 using Renridor.Team2.Communication.Interface;
-using Renridor.Team2.Communication.Service;
 
 namespace Renridor.CardioGX.Engine.Hardware
 {
@@ -1643,7 +1642,7 @@ namespace Renridor.CardioGX.Engine.Hardware
                                 {
                                     Enqueue(new Task(null,
                                         TaskType.TransmitterGetStatus, new object[] { btx },
-                                        TaskType.TransmitterGetStatusCallback, new object[] { btx }
+                                        TaskType.TransmitterGetStatusCallback, new object[] { btx }, null
                                         ));
                                 }
                             }

@@ -225,5 +225,18 @@ namespace Renridor.CardioGX.Engine.Hardware
         FindBaseStationsCallback            = _resultFromBaseStation + 85,
 
         #endregion
+
+        #region Other names of the commands above
+
+        empty                                   = None,
+        ServiceDoStart                          = ServiceDoInitialization,
+        ServiceIsStarted                        = ServiceDoInitializationCallback,
+        ServiceIsBaseStationConnectedCallback   = BaseStationConnectionStatusCallback,
+        TransmitterWriteSettings                = TransmitterSetSettings,
+        TransmitterWriteSettingsCallback        = TransmitterOkCallback,
+        TransmitterOnlineData                   = TransmitterSetTeamList,
+        BackgroundTransmittersRequestCallback   = NotifyCallback,
+
+        #endregion
         }
 }

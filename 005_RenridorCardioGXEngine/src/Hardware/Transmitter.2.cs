@@ -32,6 +32,7 @@ namespace Renridor.CardioGX.Engine.Hardware
         bool IsNoPulse { get; }
         int BatteryLeftPercent { get; }
         bool TeamListSynchronized { get; }
+        Renridor.Team2.Communication.Interface.TXStatus Status { get; }
 
         #endregion
     }
@@ -112,8 +113,19 @@ namespace Renridor.CardioGX.Engine.Hardware
         ConfiguredBaseStation,
         Rebooting,
         Error,
+        ConfiguringUnusedBaseStation = ConfiguringBaseStation,
     }
     #endregion
+
+    /// <summary>
+    /// Kind of a transmitter's team-list entry written to it: after the base-station entries (0)
+    /// and registered transmitters (1), an entry to drop (NotPresent) or of an unregistered one.
+    /// </summary>
+    public enum TransmitterKindOf
+    {
+        NotPresent = 2,
+        Unregistered = 3,
+    }
 
     #region Indicator
 
@@ -136,7 +148,7 @@ namespace Renridor.CardioGX.Engine.Hardware
     /// <summary>
     /// Unknown is placed below Ok so the remaining statuses keep the values 0, 1 and 2.
     /// </summary>
-    public enum MemoryStatus { Unknown = -1, Ok = 0, Low, Full };
+    public enum MemoryStatus { Unknown = -1, Ok = 0, Low, Full, FullOrHasOldFiles = Full };
 
     #endregion
 }

@@ -1,6 +1,5 @@
 using System;
 using System.Data;
-using RenridorCollections.Bag;
 using System.IO;
 using Renridor.CardioGX.Engine.DAL;
 using Renridor.CardioGX.Engine.DAL.SelectCommands;
@@ -10,7 +9,7 @@ using Renridor.Team2.Communication.Interface;
 
 namespace Renridor.CardioGX.Engine.Hardware
 {
-	internal class Transmitter : StoredEntity, ITransmitter
+	internal class Transmitter : StoredEntity, ITransmitter, ITransmitterReadOnly
 	{
 		#region Transmitter Properties
 
@@ -103,7 +102,7 @@ namespace Renridor.CardioGX.Engine.Hardware
 			string ret;
 			lock (SyncRoot)
 			{
-				ret = Common.ToString(this);
+				ret = Common.ToString(this, null);
 			}
 			return ret;
 		}

@@ -1,12 +1,11 @@
 using System.Collections.Generic;
-using RenridorCollections.Bag;
 using Renridor.CardioGX.Engine.DAL;
 using Renridor.CardioGX.Engine.DAL.SelectCommands;
 using Renridor.CardioGX.Engine.Database;
 using P = Renridor.CardioGX.Engine.DAL.SelectCommands.TransmitterCollection.DefaultTransmitterCollectionSelectCommand;
 namespace Renridor.CardioGX.Engine.Hardware
 {
-	internal class TransmitterCollection : SortedStoredEntityCollection<ITransmitter>, ITransmitterCollection
+	internal class TransmitterCollection : SortedStoredEntityCollection<ITransmitter>, ITransmitterCollection, ITransmitterReadOnlyCollection
 	{
 		private object _syncRoot = new object();
 

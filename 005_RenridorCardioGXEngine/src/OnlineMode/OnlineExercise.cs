@@ -3,15 +3,12 @@ using System.Collections.Generic;
 
 using Renridor.CardioGX.Engine.Calculations;
 using Renridor.CardioGX.Engine.Diagnostics;
-using Renridor.CardioGX.Engine.GXDCompatibility;
-using Renridor.CardioGX.Engine.GXDCompatibility.V2;
 
 using Renridor.CardioGX.Engine.Intervals;
 using Renridor.CardioGX.Engine.Hardware;
 
-using Renridor.Team2.Interface;
 using Renridor.Team2.Communication.Interface;
-using Renridor.CardioGX.Engine.Data;
+using SportZoneType = Renridor.CardioGX.Engine.DAL.SportZonesType;
 
 namespace Renridor.CardioGX.Engine.OnlineMode
 {

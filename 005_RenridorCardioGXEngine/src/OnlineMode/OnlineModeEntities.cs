@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using Team2OnlineTransmitter;
 
 namespace Renridor.CardioGX.Engine.OnlineMode
 {

@@ -1,7 +1,4 @@
 using System;
-using Renridor.OfflineSync.Data.CommandInterface.ConvertToEntity;
-using Renridor.OfflineSync.Data.DataCenterInterface;
-using Renridor.OfflineSync.Data.DataCenterInterface.DataBaseEntity;
 
 namespace Renridor.CardioGX.Engine.OnlineMode
 {

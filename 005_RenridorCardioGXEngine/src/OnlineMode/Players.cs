@@ -34,16 +34,16 @@ namespace Renridor.CardioGX.Engine.OnlineMode
         int AnaerobicThreshold { get; set; }
         int? VO2Max { get; set; }
         bool EnergyCalcSupported { get; }
-    }
-
-    internal interface IPlayerCore : IPlayer
-    {
         UInt64? TransmitterAddress { get; }
 
         /// <summary>
         /// Takes the session's sport zones and returns a zone collection for this player.
         /// </summary>
         SportZoneSnapCollection PlayerSportZoneSet(SportZoneSnapCollection sessionSportZones);
+    }
+
+    internal interface IPlayerCore : IPlayer
+    {
     }
 
     public interface IPlayerCollection : System.Collections.Generic.IList<IPlayer>

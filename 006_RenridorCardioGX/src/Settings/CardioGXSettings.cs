@@ -14,6 +14,9 @@ namespace Renridor.CardioGX.Settings
             Full,
             RT,
             ST,
+            NotTraining = Full,
+            RealTime = RT,
+            SportTester = ST,
         }
 
         public static string AppHomeDirectoryMask = "|AppHomeDirectory|";

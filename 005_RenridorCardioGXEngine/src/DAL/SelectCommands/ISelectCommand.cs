@@ -28,7 +28,12 @@ namespace Renridor.CardioGX.Engine.DAL.SelectCommands
         /// <summary>
         /// Do not load Statistics( only applicable for IStatisticsBackround ). Default = False
         /// </summary>
-        DontLoadExerciseStatistics = 0x04
+        DontLoadExerciseStatistics = 0x04,
+
+        /// <summary>
+        /// Load only the entity, not its components( same as ShallowLoading )
+        /// </summary>
+        SkipSubcomponents = ShallowLoading
     }
 
     /// <summary>
