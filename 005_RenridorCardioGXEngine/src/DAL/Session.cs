@@ -48,6 +48,7 @@ namespace Renridor.CardioGX.Engine.DAL
 			_sessionFinalized = false;
 			_sessionRunning = false;
 			_name = string.Empty;
+			_location = string.Empty;
 			// DateTime.MinValue.Date serves as the "no date set" value. It is written with the
 			// same text format as any real date.
 			_date = DateTime.MinValue.Date;
@@ -474,7 +475,7 @@ namespace Renridor.CardioGX.Engine.DAL
 				// The recur type is stored as the integer value of the enum, so reordering
 				// SessionRecurType would change the meaning of existing rows.
 				_recurType                  = (SessionRecurType)(int)loadedValues["Session_Recur_Type"];
-				_highlightInstructor		= true;
+				_highlightInstructor		= ((int)loadedValues["Session_Highlight_Instructor"] == 0 ? false : true);
 				_prevSessionId				= (loadedValues.IsNull("Session_Recur_Prev") ? (long?)null : (long)loadedValues["Session_Recur_Prev"]);
 				_nextSessionId				= (loadedValues.IsNull("Session_Recur_Next") ? (long?)null : (long)loadedValues["Session_Recur_Next"]);
 			}

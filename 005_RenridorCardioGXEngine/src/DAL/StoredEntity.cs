@@ -9,7 +9,7 @@ namespace Renridor.CardioGX.Engine.DAL
     /// <summary>
     /// Represents a stored entity
     /// </summary>
-    internal abstract class StoredEntity : IStoredEntity
+    internal abstract class StoredEntity : IStoredEntity, IDatastorable
     {
         #region abstract methods
 

@@ -549,9 +549,9 @@ namespace Renridor.CardioGX.Engine.Hardware
 
 				return new System.Data.SQLite.SQLiteParameter[] 
 				{
-				  new System.Data.SQLite.SQLiteParameter("DeviceAddress",DbType.Int64) {Value = _address},
+				  new System.Data.SQLite.SQLiteParameter("DeviceAddress",DbType.Int64) {Value = (long)_address},
 				  new System.Data.SQLite.SQLiteParameter("FriendlyName",DbType.Int32) {Value = _friendlyName},
-				  new System.Data.SQLite.SQLiteParameter("TeamList",DbType.Binary) {Value = DatabaseTools.SaveTeamList(null)},
+				  new System.Data.SQLite.SQLiteParameter("TeamList",DbType.Binary) {Value = DatabaseTools.SaveTeamList(_teamList)},
 				};
 			}
 		}
@@ -593,9 +593,9 @@ namespace Renridor.CardioGX.Engine.Hardware
 				return new System.Data.SQLite.SQLiteParameter[] 
 				{
 				  new System.Data.SQLite.SQLiteParameter(PrimaryKeyName,DbType.Int64) {Value = _id},
-				  new System.Data.SQLite.SQLiteParameter("DeviceAddress",DbType.Int64) {Value = _address},
+				  new System.Data.SQLite.SQLiteParameter("DeviceAddress",DbType.Int64) {Value = (long)_address},
 				  new System.Data.SQLite.SQLiteParameter("FriendlyName",DbType.Int32) {Value = _friendlyName},
-				  new System.Data.SQLite.SQLiteParameter("TeamList",DbType.Binary) {Value = DatabaseTools.SaveTeamList(null)},
+				  new System.Data.SQLite.SQLiteParameter("TeamList",DbType.Binary) {Value = DatabaseTools.SaveTeamList(_teamList)},
 				};
 			}
 		}

@@ -72,6 +72,7 @@ namespace Renridor.CardioGX.Engine.Installer
         }
         private static void SetDefaultDataDirectorySecurity(string path)
         {
+            if (Environment.OSVersion.Platform == PlatformID.Unix) return; // no Windows ACLs under Mono
             AddDirectorySecurity(path, new SecurityIdentifier(WellKnownSidType.BuiltinUsersSid, null),
                 FileSystemRights.FullControl, AccessControlType.Allow);
             AddDirectorySecurity(path, new SecurityIdentifier(WellKnownSidType.BuiltinAdministratorsSid, null),
@@ -86,6 +87,7 @@ namespace Renridor.CardioGX.Engine.Installer
         /// <param name="path"></param>
         internal static void SetDefaultDataFileSecurity(string path)
         {
+            if (Environment.OSVersion.Platform == PlatformID.Unix) return; // no Windows ACLs under Mono
             AddFileSecurity(path, new SecurityIdentifier(WellKnownSidType.BuiltinUsersSid, null),
                 FileSystemRights.FullControl, AccessControlType.Allow);
             AddFileSecurity(path, new SecurityIdentifier(WellKnownSidType.BuiltinAdministratorsSid, null),
