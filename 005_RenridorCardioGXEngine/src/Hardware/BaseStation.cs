@@ -13,7 +13,7 @@ namespace Renridor.CardioGX.Engine.Hardware
     /// Persists one base station row in the Basestation table; every setter that changes stored
     /// state is wrapped in Modifying and Modified so the entity can track its save state.
     /// </summary>
-    internal class BaseStation : StoredEntity, IBaseStation
+    internal class BaseStation : StoredEntity, IBaseStation, IBaseStationReadOnly
     {
         #region Static Members
         /// <summary>

@@ -1347,7 +1347,7 @@ namespace Renridor.CardioGX.Engine.Hardware
             private static volatile object _startedLock = new object();
             private static volatile object _deviceLock = new object();
 
-            private System.ServiceModel.Channels.CustomBinding _binding = new System.ServiceModel.Channels.CustomBinding(new NetNamedPipeBinding(System.ServiceModel.NetNamedPipeSecurityMode.None));
+            private System.ServiceModel.Channels.CustomBinding _binding = new System.ServiceModel.Channels.CustomBinding(new NetTcpBinding(System.ServiceModel.SecurityMode.None));
 
             private IHardwareManager _manager;
             private InstanceContext _instanceContext;
@@ -1403,6 +1403,8 @@ namespace Renridor.CardioGX.Engine.Hardware
                         }
                     }
                     _serviceProxy = _serviceProxyFactory.CreateChannel();
+                    // Mono: a net.tcp duplex channel opened before any other hangs in its preamble.
+                    ((System.ServiceModel.Channels.IChannel)_serviceProxy).Open();
                     if (_proxyFactory == null || _proxyFactory.State==System.ServiceModel.CommunicationState.Faulted)
                         _proxyFactory = new DuplexChannelFactory<Renridor.Team2.Communication.Interface.ITeam2InnerService>
                             (_instanceContext, _binding, InnerServiceAddress);
@@ -1693,7 +1695,7 @@ namespace Renridor.CardioGX.Engine.Hardware
                                                                             (
                                                                                 null,
                                                                                 TaskType.ServiceIsBaseStationConnected,
-                                                                                new object[] { String.Empty },
+                                                                                new object[] { (ulong)0 },
                                                                                 TaskType.ServiceIsBaseStationConnectedCallback,
                                                                                 null,
                                                                                 2000,

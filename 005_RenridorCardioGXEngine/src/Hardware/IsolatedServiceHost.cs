@@ -36,7 +36,7 @@ namespace Renridor.CardioGX.Engine.Hardware
             string domainFriendlyName = "IsolatedServiceDomain";
             try
             {
-                appDomain = AppDomain.CreateDomain(domainFriendlyName);
+                appDomain = AppDomain.CreateDomain(domainFriendlyName, null, AppDomain.CurrentDomain.SetupInformation);
 
                 string hostAssemblyFullName = System.Reflection.Assembly.GetAssembly(typeof(ServiceHostWrapper)).FullName;
 
