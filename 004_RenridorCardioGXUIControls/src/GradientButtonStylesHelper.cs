@@ -3,7 +3,7 @@ using System.Windows.Forms;
 using System.Drawing;
 using Renridor.CardioGX.UI.Controls.CommonControls;
 
-namespace Renridor.CardioGX.UI.Controls
+namespace Renridor.CardioGX.UI.Controls.CommonControls
 {
     /// <summary>
     /// Builds the button styles once and hands out the same instances, so a change made to a

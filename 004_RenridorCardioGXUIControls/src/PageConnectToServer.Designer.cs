@@ -1,5 +1,4 @@
 using Renridor.CardioGX.UI.Controls.CommonControls;
-using Renridor.CardioGX.UI.Controls.Forms;
 
 namespace Renridor.CardioGX.UI.Controls
 {

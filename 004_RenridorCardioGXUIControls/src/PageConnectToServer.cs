@@ -3,7 +3,6 @@ using System.Drawing;
 using System.Windows.Forms;
 using System.ComponentModel;
 using Renridor.CardioGX.UI.Controls.CommonControls;
-using Renridor.CardioGX.UI.Controls.Forms;
 using Renridor.CardioGX.UI.Controls.Properties;
 using Renridor.CardioGX.Engine;
 using Renridor.CardioGX.Settings;

@@ -36,7 +36,9 @@ namespace Renridor.CardioGX.UI.Controls
         public enum SessionUserAction
         {
             Started,
-            Stopped
+            Stopped,
+            SessionStart = Started,
+            SessionEnd = Stopped
         }
     }
 }

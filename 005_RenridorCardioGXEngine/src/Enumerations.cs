@@ -18,7 +18,8 @@ namespace Renridor.CardioGX.Engine
         /// </summary>
         NotDefined = 2,
 
-        MALE = Male
+        MALE = Male,
+        NotSpecified = NotDefined
     }
 
     /// <summary>

@@ -181,7 +181,10 @@ namespace CardioGX.Tests
                 Assert.True(baseStation.IsMaster);
                 Assert.Equal(new[] { baseAddress }, baseStation.Addresses);
                 Assert.Equal(highAddress, baseStation.TeamList[1][0]);
-                return 0;
+
+                // The registrations of the simulated hardware are the only ones the other tests expect.
+                session.Delete(transmitter);
+                return session.Delete(baseStation);
             });
         }
 
@@ -217,16 +220,11 @@ namespace CardioGX.Tests
 
         static T InNewStart<T>(Func<FileDatabase, T> work)
         {
+            // Each start is left loaded: unloading a domain whose engine threads still run ends
+            // the test host under Mono.
             AppDomain domain = AppDomain.CreateDomain("start", null, AppDomain.CurrentDomain.SetupInformation);
-            try
-            {
-                var database = (FileDatabase)domain.CreateInstanceAndUnwrap(typeof(FileDatabase).Assembly.FullName, typeof(FileDatabase).FullName);
-                return work(database);
-            }
-            finally
-            {
-                AppDomain.Unload(domain);
-            }
+            var database = (FileDatabase)domain.CreateInstanceAndUnwrap(typeof(FileDatabase).Assembly.FullName, typeof(FileDatabase).FullName);
+            return work(database);
         }
 
         [Fact]

@@ -78,6 +78,32 @@ namespace CardioGX.Tests
             SetAvailable(true);
             WaitFor(() => BaseStationConnected && Connections.TransmittersOnline.Count == Transmitters.Length, 75);
         }
+
+        static IPlayer[] _players;
+
+        /// <summary>
+        /// The online mode connected to the hardware as the exercise page starts it, with a
+        /// session and players 41 and 42 on transmitters 1 and 2.
+        /// </summary>
+        internal static IPlayer[] OnlineSession()
+        {
+            Start();
+            if (_players != null)
+                return _players;
+            OnlineModeManager online = MMU.Instance.OnlineModeManager;
+            online.Connect(DateTime.Now, true);
+            var zones = new SportZoneSnapCollection { SportZoneType = SportZonesType.HRmax };
+            zones.Add(new SportZoneSnap("Hard", Color.Red, SportZoneValueType.MaxHR, 0, SportZoneValueType.Percent, 70));
+            zones.Add(new SportZoneSnap("Easy", Color.Green, SportZoneValueType.Percent, 70, SportZoneValueType.MinHR, 0));
+            online.SetSession("Hardware test", zones);
+            foreach (int id in new[] { 41, 42 })
+            {
+                ITransmitterReadOnly transmitter = MMU.Instance.HardwareManager.Transmitters.FindByFriendlyName(id - 40);
+                IPlayer player = online.UpdatePlayer(id, "Player " + id, 190, 35, 170, PlayerSex.Female, 60, 170, 55, transmitter, false);
+                online.UpdateOnlineExercise(online.GetPlayerTxAddress(id), player);
+            }
+            return _players = online.GetOnlineExePlayers();
+        }
     }
 
     public class HardwareTests
@@ -125,14 +151,7 @@ namespace CardioGX.Tests
                         if (pair.Exercise.Player != null && pair.Exercise.Player.Id == 41)
                             heartRates.AddRange(pair.Data.Where(d => d.InstantStat.HR.HasValue).Select(d => d.InstantStat.HR.Value));
             };
-            online.Connect(DateTime.Now, true);
-            var zones = new SportZoneSnapCollection { SportZoneType = SportZonesType.HRmax };
-            zones.Add(new SportZoneSnap("Hard", Color.Red, SportZoneValueType.MaxHR, 0, SportZoneValueType.Percent, 70));
-            zones.Add(new SportZoneSnap("Easy", Color.Green, SportZoneValueType.Percent, 70, SportZoneValueType.MinHR, 0));
-            online.SetSession("Hardware test", zones);
-            ITransmitterReadOnly transmitter = MMU.Instance.HardwareManager.Transmitters.FindByFriendlyName(1);
-            IPlayer player = online.UpdatePlayer(41, "Anna", 190, 35, 170, PlayerSex.Female, 60, 170, 55, transmitter, false);
-            online.UpdateOnlineExercise(online.GetPlayerTxAddress(41), player);
+            Hardware.OnlineSession();
             online.OnOnlineDataToUIReady += collect;
             try
             {

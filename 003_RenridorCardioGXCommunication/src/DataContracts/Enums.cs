@@ -33,7 +33,9 @@ namespace Renridor.CardioGX.Communication.DataContracts
         [EnumMember]
         HR,
         [EnumMember]
-        AnaerobicThreshold = 3
+        AnaerobicThreshold = 3,
+        HRMax = HR,
+        Custom = AnaerobicThreshold
     }
 
     [DataContract]
@@ -44,7 +46,8 @@ namespace Renridor.CardioGX.Communication.DataContracts
         [EnumMember]
         Female,
         [EnumMember]
-        Male
+        Male,
+        NotSpecified = NotDefined
     }
 
     /// <summary>

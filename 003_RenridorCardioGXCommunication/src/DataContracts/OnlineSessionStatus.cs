@@ -17,7 +17,10 @@ namespace Renridor.CardioGX.Communication.DataContracts
         [EnumMember]
         SignIn,
         [EnumMember]
-        Finished
+        Finished,
 
+        NotConnected = Unknown,
+        Missing = Unknown,
+        Disconnected = Finished
     }
 }

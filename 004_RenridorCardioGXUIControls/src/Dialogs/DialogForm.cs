@@ -10,7 +10,10 @@ namespace Renridor.CardioGX.UI.Controls.Dialogs
         [AssocLocalizedDescription("Ok")]
         Ok,
         [AssocLocalizedDescription("YesNo")]
-        YesNo
+        YesNo,
+        [AssocLocalizedDescription("None")]
+        None,
+        OK = Ok
     }  
     
     public enum DialogImages : byte
@@ -65,6 +68,10 @@ namespace Renridor.CardioGX.UI.Controls.Dialogs
                     btnOk.Visible = false;
                     btnYes.Visible = btnNo.Visible = true;
                     picDialogImage.Image = Properties.Resources.Question_mark_icon;
+                    break;
+                case DialogFormButtons.None:
+                    btnOk.Visible = btnYes.Visible = btnNo.Visible = false;
+                    picDialogImage.Image = Properties.Resources.Notification_icon;
                     break;
             }
 

@@ -8,6 +8,7 @@ namespace Renridor.CardioGX.Engine.OnlineMode
         Stopped = 0,
         Ongoing,
         Finished,
+        Abort = Stopped,
     }
 
     public enum OnlineSessionMarkerType

@@ -48,7 +48,10 @@ namespace Renridor.CardioGX.Engine.OnlineMode
             Connected,
             Recording,
             Disconnecting,
-            Disconnected
+            Disconnected,
+            OnlineMode = Recording,
+            Running = Recording,
+            SelectionActive = Disconnected
         }
         public enum SessionState
         {

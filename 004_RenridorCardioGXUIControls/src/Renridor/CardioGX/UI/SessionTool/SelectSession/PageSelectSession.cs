@@ -8,7 +8,7 @@ using Renridor.CardioGX.Engine.OnlineMode;
 using Renridor.CardioGX.UI.Controls;
 using Renridor.CardioGX.UI.Controls.CommonControls;
 using Renridor.CardioGX.UI.Controls.Dialogs;
-using Renridor.CardioGX.UI.Controls.PageExercise;
+using static Renridor.CardioGX.UI.Controls.PageExercise;
 using Renridor.CardioGX.Settings;
 
 namespace Renridor.CardioGX.UI.SessionTool.SelectSession
