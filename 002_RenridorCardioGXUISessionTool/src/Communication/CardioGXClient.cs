@@ -131,7 +131,8 @@ namespace Renridor.CardioGX.UI.SessionTool.Communication
             binding.SendTimeout = new TimeSpan(0, 3, 0);
             binding.ReceiveTimeout = new TimeSpan(0, 3, 0);
             // This is one day, so an idle reliable session does not drop between notifications.
-            binding.ReliableSession.InactivityTimeout = new TimeSpan(1, 0,0,0);
+            if (binding.ReliableSession != null) // Mono has no reliable session on NetTcpBinding
+                binding.ReliableSession.InactivityTimeout = new TimeSpan(1, 0,0,0);
         }
 
 
@@ -155,7 +156,8 @@ namespace Renridor.CardioGX.UI.SessionTool.Communication
                     }
 
                     // Close on a faulted channel throws, so the channel is aborted instead.
-                    if (channel.State != CommunicationState.Faulted)
+                    // Mono: closing a duplex channel hangs, so there it is aborted after Unsubscribe.
+                    if (channel.State != CommunicationState.Faulted && Type.GetType("Mono.Runtime") == null)
                     {
                         channel.Close();
                     }

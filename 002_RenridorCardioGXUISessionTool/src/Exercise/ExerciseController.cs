@@ -13,9 +13,6 @@ using Renridor.CardioGX.Engine.Hardware;
 using Renridor.CardioGX.Engine.DAL;
 using Renridor.CardioGX.UI.SessionTool.Exercise.Commands;
 using Renridor.CardioGX.UI.SessionTool.Communication.Commands;
-using Renridor.CardioGX.UI.Delegates;
-using Renridor.CardioGX.Multiuser;
-using Renridor.CardioGX.Engine.Repository;
 using Renridor.CardioGX.Engine.Diagnostics;
 using Renridor.CardioGX.Settings;
 
@@ -540,8 +537,8 @@ namespace Renridor.CardioGX.UI.SessionTool.Exercise
             {
                 SportZoneData zoneData = sessionSettings.SportZones[i];
                 SportZoneSnap zone = new SportZoneSnap(zoneData.Name, zoneData.Color,
-                    zoneData.UpperLimitType, zoneData.UpperLimit,
-                    zoneData.UpperLimitType, zoneData.LowerLimit);
+                    (Engine.DAL.SportZoneValueType)zoneData.UpperLimitType, zoneData.UpperLimit,
+                    (Engine.DAL.SportZoneValueType)zoneData.LowerLimitType, zoneData.LowerLimit);
                 zones.Add(zone);
                 zoneColors[i] = zoneData.Color;
             }
