@@ -6,6 +6,7 @@ using System.Linq;
 using System.Threading;
 using System.Xml.Linq;
 using Renridor.CardioGX.Engine;
+using Renridor.CardioGX.UI.SessionTool;
 using Renridor.CardioGX.Engine.DAL;
 using Renridor.CardioGX.Engine.Hardware;
 using Renridor.CardioGX.Engine.OnlineMode;
@@ -50,29 +51,20 @@ namespace CardioGX.Tests
                 Thread.Sleep(200);
         }
 
+        /// <summary>
+        /// Starts the hardware as the program does: with the registrations the server gives.
+        /// </summary>
         internal static void Start()
         {
             if (_started)
                 return;
             _started = true;
-            Engine.Run(session =>
-            {
-                IBaseStation master = MMU.StoredEntityFactory.CreateBasestation(new ulong[] { 11259375, 11259376 });
-                master.SerialNumber = "20001";
-                master.IsMaster = true;
-                master.IsConfigured = true;
-                master.Name = "Club";
-                master.EssId = "CardioGX";
-                master.Channel = 6;
-                session.Save(master);
-                for (int i = 0; i < Transmitters.Length; i++)
-                    session.Save(MMU.StoredEntityFactory.CreateTransmitter(Transmitters[i], i + 1));
-                return 0;
-            });
+            Renridor.CardioGX.Communication.DataContracts.HardwareSettings registrations = Server.Client().GetHardwareSettings();
 
             // The engine finds the station at once and asks whether it answers 30 s later.
             SetAvailable(false);
-            MMU.InitHardwareManager();
+            Engine.Start();
+            Program.StartHardware(registrations);
             Thread.Sleep(35000);
             ConnectedWhileUnavailable = Connections.ConnectedBaseStation != null;
             SetAvailable(true);
