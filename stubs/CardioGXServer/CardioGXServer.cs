@@ -218,6 +218,8 @@ namespace CardioGXServer
                 SessionId = session.Id, Name = session.Name, BeginTime = date.Date + session.Time.TimeOfDay,
                 Duration = TimeSpan.FromMinutes(session.Minutes), SessionTypeName = type.Name, SportZonesType = type.ZonesType,
                 InstructorId = session.InstructorId, InstructorName = instructor == null ? "" : instructor.Nickname,
+                MotivationKCalEnabled = type.MotivationKCalEnabled, MotivationKCalValue = type.MotivationKCalValue,
+                MotivationSameZoneEnabled = type.MotivationSameZoneEnabled, MotivationSameZoneValue = type.MotivationSameZoneValue,
                 Advertisements = new AdvertisementData[0],
                 SportZones = type.Zones.Select(z => new SportZoneData
                 {
@@ -296,6 +298,10 @@ namespace CardioGXServer
     {
         [XmlAttribute] public string Name { get; set; }
         [XmlAttribute] public SportZonesType ZonesType { get; set; }
+        [XmlAttribute] public bool MotivationKCalEnabled { get; set; }
+        [XmlAttribute] public int MotivationKCalValue { get; set; }
+        [XmlAttribute] public bool MotivationSameZoneEnabled { get; set; }
+        [XmlAttribute] public int MotivationSameZoneValue { get; set; }
         [XmlElement("Zone")] public List<ServerZone> Zones { get; set; }
     }
 
