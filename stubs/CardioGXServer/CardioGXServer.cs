@@ -151,13 +151,16 @@ namespace CardioGXServer
         }
 
         /// <summary>
-        /// Stores the session's results; a session with nothing to store is refused.
+        /// Stores the session's results; a session with nothing to store, or one already finalized
+        /// that day, is refused.
         /// </summary>
         public void FinalizeSession(int sessionId, FinishedSessionParameters finishedSession, ExerciseData[] exercisesData)
         {
             if (exercisesData == null || exercisesData.Length == 0)
                 throw new FaultException("No exercise data for session " + sessionId);
             Club club = Load();
+            if (club.Results.Any(r => r.SessionId == sessionId && r.SessionBegin.Date == finishedSession.BeginTime.Date))
+                throw new FaultException("Session " + sessionId + " is already finalized");
             club.Session(sessionId).Running = false;
             foreach (ExerciseData data in exercisesData)
                 club.Results.Add(new ServerResult

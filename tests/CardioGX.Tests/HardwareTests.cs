@@ -71,8 +71,6 @@ namespace CardioGX.Tests
             WaitFor(() => BaseStationConnected && Connections.TransmittersOnline.Count == Transmitters.Length, 75);
         }
 
-        static IPlayer[] _players;
-
         /// <summary>
         /// The online mode connected to the hardware as the exercise page starts it, with a
         /// session and players 41 and 42 on transmitters 1 and 2.
@@ -80,21 +78,33 @@ namespace CardioGX.Tests
         internal static IPlayer[] OnlineSession()
         {
             Start();
-            if (_players != null)
-                return _players;
             OnlineModeManager online = MMU.Instance.OnlineModeManager;
             online.Connect(DateTime.Now, true);
             var zones = new SportZoneSnapCollection { SportZoneType = SportZonesType.HRmax };
             zones.Add(new SportZoneSnap("Hard", Color.Red, SportZoneValueType.MaxHR, 0, SportZoneValueType.Percent, 70));
             zones.Add(new SportZoneSnap("Easy", Color.Green, SportZoneValueType.Percent, 70, SportZoneValueType.MinHR, 0));
             online.SetSession("Hardware test", zones);
+            var players = new OnlinePlayerCollection();
             foreach (int id in new[] { 41, 42 })
             {
                 ITransmitterReadOnly transmitter = MMU.Instance.HardwareManager.Transmitters.FindByFriendlyName(id - 40);
                 IPlayer player = online.UpdatePlayer(id, "Player " + id, 190, 35, 170, PlayerSex.Female, 60, 170, 55, transmitter, false);
+                players.Add(player);
                 online.UpdateOnlineExercise(online.GetPlayerTxAddress(id), player);
             }
-            return _players = online.GetOnlineExePlayers();
+            online.UpdateBSTeamlist(players);
+            online.RemoveUnusedOnlinePlayers(players);
+            return online.GetOnlineExePlayers();
+        }
+
+        /// <summary>
+        /// Disconnects the online mode, as leaving the exercise page does.
+        /// </summary>
+        internal static void EndOnlineSession()
+        {
+            OnlineModeManager online = MMU.Instance.OnlineModeManager;
+            online.Disconnect(DateTime.Now);
+            WaitFor(() => online.State == OnlineModeManager.OnlineModeManagerState.Disconnected, 10);
         }
     }
 
@@ -152,6 +162,7 @@ namespace CardioGX.Tests
             finally
             {
                 online.OnOnlineDataToUIReady -= collect;
+                Hardware.EndOnlineSession();
             }
 
             lock (heartRates)

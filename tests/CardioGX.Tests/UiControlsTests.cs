@@ -82,6 +82,7 @@ namespace CardioGX.Tests
             List<Control> shown = tiles();
             page.ClosePage();
             form.Close();
+            Hardware.EndOnlineSession();
 
             Assert.Equal(2, shown.Count);
             Assert.All(shown, tile => Assert.True(showsHeartRate(tile)));
