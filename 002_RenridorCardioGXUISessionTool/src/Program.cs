@@ -46,12 +46,34 @@ namespace Renridor.CardioGX.UI.SessionTool
                 return;
             ApplicationInitializationHelper.SetApplicationLocale();
             StartEngine();
+            ApplicationInitializationHelper.CheckForUpdate();
 
             var client = new CardioGXClientHelper();
             var form = new MainWinForm();
             var program = new Program(form, client);
             form.Shown += (sender, e) => program.Start();
             Application.Run(form);
+            program.Shutdown();
+        }
+
+        /// <summary>
+        /// After the main window has closed, and the engine with its hardware service has stopped
+        /// on the application's exit: the client leaves the server and the log writers finish, so
+        /// that no thread keeps the program alive.
+        /// </summary>
+        internal void Shutdown()
+        {
+            _closing = true;
+            try
+            {
+                _client.CloseClient();
+            }
+            catch (Exception e)
+            {
+                Logger.HandleException(e);
+            }
+            LogWriter.FinishLog();
+            Renridor.CardioGX.Engine.Diagnostics.LogWriter2.FinishLog();
         }
 
         /// <summary>

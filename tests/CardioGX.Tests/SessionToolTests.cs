@@ -36,7 +36,8 @@ namespace CardioGX.Tests
             });
             AppDomain.CurrentDomain.ProcessExit += (sender, e) => _process.Kill();
             AppDomain.CurrentDomain.DomainUnload += (sender, e) => _process.Kill();
-            _process.StandardOutput.ReadLine();
+            if (_process.StandardOutput.ReadLine() == null)
+                throw new InvalidOperationException("The server stand-in did not start (is its address in use?)");
             _client = new CardioGXClientHelper();
             _client.Connect(_client.ServiceAddress, _client.ServicePort);
             return _client;

@@ -1472,7 +1472,8 @@ namespace Renridor.CardioGX.Engine.Hardware
                 {
                     try
                     {
-                        if (((System.ServiceModel.Channels.IChannel)_proxy).State != System.ServiceModel.CommunicationState.Faulted)
+                        // Mono: closing a duplex channel hangs, so there it is aborted.
+                        if (((System.ServiceModel.Channels.IChannel)_proxy).State != System.ServiceModel.CommunicationState.Faulted && Type.GetType("Mono.Runtime") == null)
                             ((System.ServiceModel.Channels.IChannel)_proxy).Close();
                         else
                             ((System.ServiceModel.Channels.IChannel)_proxy).Abort();
