@@ -205,6 +205,10 @@ namespace Renridor.CardioGX.UI.Controls
             fonts.Add(new Font(									privateFontCollection.Families[renridorT27seg],   26F, FontStyle.Regular));
             fonts.Add(new Font(									privateFontCollection.Families[tradeGothicLtBold], 11.25F, FontStyle.Italic));
             fonts.Add(new Font(									privateFontCollection.Families[tradeGothicLtBold], 9F, FontStyle.Italic));
+            // Mono draws private fonts on screen as empty boxes: there the same families, installed
+            // on the system, are used by name.
+            if (Type.GetType("Mono.Runtime") != null)
+                fonts = fonts.ConvertAll(font => new Font(font.FontFamily.Name, font.Size, font.Style));
         }
         #region IDisposable Members
 

@@ -7,7 +7,7 @@ using Renridor.CardioGX.UI.Controls.CommonControls;
 namespace Renridor.CardioGX.UI.Controls.Dialogs
 {
     /// <summary>
-    /// A borderless dialog window whose corners are rounded with Radius.
+    /// A borderless, dark dialog window whose corners are rounded with Radius.
     /// </summary>
     public class InfoForm : Form
     {
@@ -17,6 +17,9 @@ namespace Renridor.CardioGX.UI.Controls.Dialogs
         {
             FormBorderStyle = FormBorderStyle.None;
             StartPosition = FormStartPosition.CenterParent;
+            // The dialogs' texts are light, drawn on the dark face of the club screen.
+            BackColor = Color.FromArgb(45, 45, 45);
+            ForeColor = Color.White;
         }
 
         public int Radius
