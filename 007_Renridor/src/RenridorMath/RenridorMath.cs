@@ -85,22 +85,14 @@ namespace RenridorMath
             double age = user.CalculateAge(user.Birthdate);
             double weight = user.Weight.Value;
             bool male = user.Gender.Value == Renridor.Gender.Male;
-            double kiloJoules = 0, seconds = 0;
-
-            foreach (Samples block in exercise.Samples)
+            double kiloJoules = 0;
+            double seconds = EachHeartRate(exercise, (hr, interval) =>
             {
-                double interval = IntervalSeconds(block.Sampling_rate);
-                foreach (double hr in block.Heartrates ?? new List<double>())
-                {
-                    seconds += interval;
-                    if (hr <= 0)
-                        continue;
-                    double perMinute = male
-                        ? -55.0969 + 0.6309 * hr + 0.1988 * weight + 0.2017 * age
-                        : -20.4022 + 0.4472 * hr - 0.1263 * weight + 0.074 * age;
-                    kiloJoules += Math.Max(0, perMinute) * interval / 60;
-                }
-            }
+                double perMinute = male
+                    ? -55.0969 + 0.6309 * hr + 0.1988 * weight + 0.2017 * age
+                    : -20.4022 + 0.4472 * hr - 0.1263 * weight + 0.074 * age;
+                kiloJoules += Math.Max(0, perMinute) * interval / 60;
+            });
 
             exercise.Calories = kiloJoules / KJ_PER_KCAL;
             exercise.Duration = TimeSpan.FromSeconds(seconds);
@@ -121,22 +113,14 @@ namespace RenridorMath
 
             bool male = user.Gender.Value == Renridor.Gender.Male;
             double hrSit = user.HR_rest.Value, hrMax = user.HR_max.Value;
-            double load = 0, reserveSum = 0, seconds = 0;
+            double load = 0, reserveSum = 0;
             int counted = 0;
-
-            foreach (Samples block in exercise.Samples)
+            double seconds = EachHeartRate(exercise, (hr, interval) =>
             {
-                double interval = IntervalSeconds(block.Sampling_rate);
-                foreach (double hr in block.Heartrates ?? new List<double>())
-                {
-                    seconds += interval;
-                    if (hr <= 0)
-                        continue;
-                    load += Trimp(hr, interval, hrSit, hrMax, male);
-                    reserveSum += Reserve(hr, hrSit, hrMax);
-                    counted++;
-                }
-            }
+                load += Trimp(hr, interval, hrSit, hrMax, male);
+                reserveSum += Reserve(hr, hrSit, hrMax);
+                counted++;
+            });
 
             if (counted == 0)
             {
@@ -162,6 +146,26 @@ namespace RenridorMath
         public void Dispose()
         {
             _started = false;
+        }
+
+        /// <summary>
+        /// Hands each heart rate of the samples (gaps left out) with the seconds it stands for to
+        /// the action; returns the time all samples cover, gaps included.
+        /// </summary>
+        static double EachHeartRate(Training exercise, Action<double, double> heartRate)
+        {
+            double seconds = 0;
+            foreach (Samples block in exercise.Samples)
+            {
+                double interval = IntervalSeconds(block.Sampling_rate);
+                foreach (double hr in block.Heartrates ?? new List<double>())
+                {
+                    seconds += interval;
+                    if (hr > 0)
+                        heartRate(hr, interval);
+                }
+            }
+            return seconds;
         }
 
         static double IntervalSeconds(System.Nullable<Renridor.Exercise.Sampling.Rate> rate)
