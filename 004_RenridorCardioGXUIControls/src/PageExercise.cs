@@ -49,6 +49,7 @@ namespace Renridor.CardioGX.UI.Controls
         private bool _sessionStopped;
         private bool _consoleStopped;
         private ProgressingForm _progressingForm;
+        private SportZoneSnapCollection _sessionZones;
 
         public event EventHandler Closed;
         public event EventHandler Back;
@@ -266,6 +267,7 @@ namespace Renridor.CardioGX.UI.Controls
                     PlayerTile tile;
                     if (pair.Exercise.Player == null || pair.Data.Count == 0 || !_playerTiles.TryGetValue(pair.Exercise.Player.Id.Value, out tile))
                         continue;
+                    _sessionZones = pair.Exercise.SportZones ?? _sessionZones;
                     tile.Show(pair.Data[pair.Data.Count - 1].InstantStat, SessionControlState == SessionControlState.Stop && !_sessionStopped);
                 }
                 UpdateKcalTotal(_playerTiles.Values.Sum(t => t.KCal));
@@ -317,8 +319,9 @@ namespace Renridor.CardioGX.UI.Controls
                 foreach (KeyValuePair<SportZoneSnap, TimeSpan> zone in zones.Values.OrderByDescending(z => z.Key.LowerLimit))
                 {
                     int percent = total > 0 ? (int)Math.Round(100 * zone.Value.TotalSeconds / total) : 0;
-                    var row = new SportZoneSummaryRowData(zone.Key.Name, zone.Key.LowerLimit,
-                        zone.Key.UpperLimit == int.MaxValue ? 0 : zone.Key.UpperLimit, zone.Key.Color, percent, zone.Value);
+                    SportZoneSnap limits = _sessionZones.First(z => z.Name == zone.Key.Name);
+                    var row = new SportZoneSummaryRowData(zone.Key.Name, limits.LowerLimit,
+                        limits.UpperLimit == int.MaxValue ? 0 : limits.UpperLimit, zone.Key.Color, percent, zone.Value);
                     _summaryRows.Controls.Add(new SportZoneSummaryRowControl { SummaryData = row });
                 }
                 _tiles.Visible = false;

@@ -7,6 +7,7 @@ using System.Windows.Forms;
 using System.Xml.Linq;
 using Renridor.CardioGX.UI.Controls;
 using Renridor.CardioGX.UI.Controls.Dialogs;
+using Renridor.CardioGX.UI.Controls.UserControls;
 using Renridor.CardioGX.UI.SessionTool.Exercise;
 using Xunit;
 
@@ -86,6 +87,11 @@ namespace CardioGX.Tests
             return XDocument.Load(Server.DataFile).Root.Elements("Session").Single(s => (int)s.Attribute("Id") == id);
         }
 
+        static XElement SessionType()
+        {
+            return XDocument.Load(Server.DataFile).Root.Element("SessionType");
+        }
+
         static List<XElement> Results(int sessionId)
         {
             return XDocument.Load(Server.DataFile).Root.Elements("Result").Where(r => (int)r.Attribute("SessionId") == sessionId).ToList();
@@ -116,9 +122,15 @@ namespace CardioGX.Tests
             Click("Stop");
             Pump(() => !Controls(_page).Any(c => c is Button && c.Text == "Stop" && c.Enabled), 5);
             Pump(() => false, 6);
+            Dictionary<string, string> rows = Controls(_page).OfType<SportZoneSummaryRowControl>()
+                .ToDictionary(r => r.SummaryData.Name, r => r.Controls.Find("lblSportZoneLimits", true).Single().Text);
             Click("Back");
             Closed();
 
+            Assert.NotEmpty(rows);
+            Dictionary<string, string> limits = SessionType().Elements("Zone")
+                .ToDictionary(z => (string)z.Attribute("Name"), z => (string)z.Attribute("Lower") + " - " + (string)z.Attribute("Upper") + "%");
+            Assert.All(rows, row => Assert.Equal(limits[row.Key], row.Value));
             List<XElement> results = Results(2);
             Assert.True(_back, string.Join(" | ", _dialogs));
             Assert.Equal(new[] { 1, 2 }, results.Select(r => (int)r.Attribute("ExerciserId")).OrderBy(id => id));
