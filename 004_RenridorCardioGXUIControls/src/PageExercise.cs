@@ -162,7 +162,8 @@ namespace Renridor.CardioGX.UI.Controls
                 _onlineModeManager.OnlineModeDisconnected += OnlineModeDisconnected;
                 _onlineModeManager.OnlinePlayerAdded += OnlinePlayerAdded;
                 _lblSessionName.Text = sessionInfo.Name;
-                _advertisements.Images = sessionInfo.Advertisements.Cast<Image>().ToList();
+                _advertisements.Reset(sessionInfo.Advertisements);
+                _advertisements.Start();
                 _sessionStopped = false;
                 _consoleStopped = false;
                 _btnStartStop.Enabled = true;

@@ -1,8 +1,8 @@
 // STAND-IN: the club's CardioGX server (the reception side), which is not part of this repository.
 // It serves ICardioGXService on net.tcp://localhost:51298/CardioGXService from the data file
-// CardioGXServer.xml: today's sessions with their sport zones, the exercisers, the hardware
-// registrations and the common settings. It writes the running states and the finished sessions'
-// results back into the file, and tells subscribed clients when the file changes.
+// CardioGXServer.xml: today's sessions with their sport zones and advertisements, the exercisers,
+// the hardware registrations and the common settings. It writes the running states and the
+// finished sessions' results back into the file, and tells subscribed clients when the file changes.
 using System;
 using System.Collections.Generic;
 using System.Drawing;
@@ -223,7 +223,7 @@ namespace CardioGXServer
                 InstructorId = session.InstructorId, InstructorName = instructor == null ? "" : instructor.Nickname,
                 MotivationKCalEnabled = type.MotivationKCalEnabled, MotivationKCalValue = type.MotivationKCalValue,
                 MotivationSameZoneEnabled = type.MotivationSameZoneEnabled, MotivationSameZoneValue = type.MotivationSameZoneValue,
-                Advertisements = new AdvertisementData[0],
+                Advertisements = type.Advertisements.Select(a => new AdvertisementData { Name = a.Name, Image = a.Image }).ToArray(),
                 SportZones = type.Zones.Select(z => new SportZoneData
                 {
                     Name = z.Name, Color = ColorTranslator.FromHtml(z.Color), UpperLimit = z.Upper, UpperLimitType = z.UpperType,
@@ -306,6 +306,13 @@ namespace CardioGXServer
         [XmlAttribute] public bool MotivationSameZoneEnabled { get; set; }
         [XmlAttribute] public int MotivationSameZoneValue { get; set; }
         [XmlElement("Zone")] public List<ServerZone> Zones { get; set; }
+        [XmlElement("Advertisement")] public List<ServerAdvertisement> Advertisements { get; set; }
+    }
+
+    public class ServerAdvertisement
+    {
+        [XmlAttribute] public string Name { get; set; }
+        [XmlAttribute] public byte[] Image { get; set; }
     }
 
     public class ServerZone

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Drawing;
+using System.IO;
 using System.Linq;
 using System.Threading;
 using System.Windows.Forms;
@@ -149,6 +150,28 @@ namespace CardioGX.Tests
             Assert.Contains(_dialogs, text => text == Renridor.CardioGX.UI.SessionTool.GalaxyUIStrings.str_hr_data_transfer_failed_text);
             Assert.Equal(2, Results(2).Count);
             Assert.True(_back);
+        }
+
+        [Fact]
+        public void AnOpenedSessionShowsItsSessionTypesAdvertisementsFittedToTheBox()
+        {
+            _back = false;
+            _controller.Open(1);
+            ScrollableImage box = Controls(_page).OfType<ScrollableImage>().Single();
+            Pump(() => box.Images.Count > 0, 30);
+            List<Image> shown = box.Images.ToList();
+            Click("Back");
+            Closed();
+
+            List<Bitmap> sent = SessionType().Elements("Advertisement")
+                .Select(a => new Bitmap(new MemoryStream(Convert.FromBase64String((string)a.Attribute("Image"))))).ToList();
+            Assert.Equal(3, shown.Count);
+            for (int i = 0; i < sent.Count; i++)
+            {
+                var image = (Bitmap)shown[i];
+                Assert.True(image.Width == box.ClientSize.Width - 2 || image.Height == box.ClientSize.Height - 2, image.Size.ToString());
+                Assert.Equal(sent[i].GetPixel(0, 0), image.GetPixel(image.Width / 2, image.Height / 2));
+            }
         }
 
         [Fact]
