@@ -260,8 +260,8 @@ namespace Renridor.CardioGX.UI.SessionTool.Communication
                         LogMessage("successfully connected to channel factory");
                     }
 
-                    // The proxy is created and subscribed only on the first connect; a proxy that
-                    // is merely closed is reopened below, not recreated.
+                    // The proxy is created and subscribed on the first connect; a proxy that
+                    // is closed or faulted is recreated below.
                     if (_serviceProxy == null)
                     {
                         _serviceProxy = _channelFactory.CreateChannel();
@@ -277,9 +277,10 @@ namespace Renridor.CardioGX.UI.SessionTool.Communication
                         }
                     }
 
-                    // A faulted channel cannot be reopened, so a new one is created and
+                    // A faulted or closed channel cannot be reopened, so a new one is created and
                     // subscribed, and the Faulted handler is attached again.
-                    if (((IClientChannel)_serviceProxy).State == CommunicationState.Faulted)
+                    if (((IClientChannel)_serviceProxy).State == CommunicationState.Faulted
+                        || ((IClientChannel)_serviceProxy).State == CommunicationState.Closed)
                     {
                         _serviceProxy = _channelFactory.CreateChannel();
                         LogMessage("Successfully recreated client after Faulted State.");
