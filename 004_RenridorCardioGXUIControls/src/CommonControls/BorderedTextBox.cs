@@ -88,9 +88,12 @@ namespace Renridor.CardioGX.UI.Controls.CommonControls
         #region ===== P/I METHODS ========
         protected override void OnBackColorChanged(EventArgs e)
         {
-            // Any background change, including the one OnGotFocus makes, is remembered as the
-            // colour to restore on losing focus.
-            _backColorFocusedPrev = BackColor;
+            // A background change made while unfocused is remembered as the colour to restore on
+            // losing focus.
+            if (!Focused)
+            {
+                _backColorFocusedPrev = BackColor;
+            }
             base.OnBackColorChanged(e);
         }
 
