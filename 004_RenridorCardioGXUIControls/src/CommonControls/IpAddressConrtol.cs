@@ -54,9 +54,15 @@ namespace Renridor.CardioGX.UI.Controls.CommonControls
         public IpAddress IpAdr
         {
             get { return ip; }
-            // Only stores the value; the octet boxes show it only if it is set before the control
-            // loads.
-            set { ip = value; }
+            // Stores the value and shows it in the octet boxes.
+            set
+            {
+                ip = value;
+                txtFirstOctet.Text = ip.FirstOctet.ToString();
+                txtSecondOctet.Text = ip.SecondOctet.ToString();
+                txtThirdOctet.Text = ip.ThirdOctet.ToString();
+                txtFourthOctet.Text = ip.FourthOctet.ToString();
+            }
         }
         /// <summary>
         /// Gets or sets the wrong value text.
@@ -108,7 +114,7 @@ namespace Renridor.CardioGX.UI.Controls.CommonControls
         private void IpAddressConrtol_OnLoad(object sender, System.EventArgs e)
         {
             // The error text and the starting values are pushed into the octet boxes only here,
-            // once per Load; later changes to WrongValueText or IpAdr do not reach the boxes.
+            // once per Load; later changes to WrongValueText do not reach the boxes.
             txtFirstOctet.WrongValueText = txtSecondOctet.WrongValueText = txtThirdOctet.WrongValueText = txtFourthOctet.WrongValueText = wrongValueText;
 
             txtFirstOctet.Text = IpAdr.FirstOctet.ToString();
