@@ -85,11 +85,13 @@ namespace Renridor.CardioGX.UI.Controls.CommonControls
             // paint.
             if(brushBar == null || brushBar.Color != this.ForeColor)
             {
+                if (brushBar != null) brushBar.Dispose();
                 brushBar = new SolidBrush(this.ForeColor);
             }
 
             if (brushBackground == null || brushBackground.Color != this.BackColor)
             {
+                if (brushBackground != null) brushBackground.Dispose();
                 brushBackground = new SolidBrush(this.BackColor);
             }
             
@@ -146,6 +148,23 @@ namespace Renridor.CardioGX.UI.Controls.CommonControls
         {
             // Stopping leaves the bar where it was last drawn.
             tm.Stop();
+        }
+
+        /// <summary>
+        /// Releases the timer and drawing resources of the current control
+        /// </summary>
+        /// <param name="disposing">true to release managed resources</param>
+        protected override void Dispose(bool disposing)
+        {
+            if (disposing)
+            {
+                tm.Stop();
+                tm.Dispose();
+                penBorder.Dispose();
+                if (brushBar != null) brushBar.Dispose();
+                if (brushBackground != null) brushBackground.Dispose();
+            }
+            base.Dispose(disposing);
         }
     }
 }
