@@ -57,10 +57,10 @@ namespace Renridor.CardioGX.UI.Controls.CommonControls
         private Color _disabledItemsBackColor;
         private Font _disabledItemsFont;
         /// <summary>
-        /// Index of the last accepted selection; it starts at 0, so a rejected first choice falls
-        /// back to the first entry.
+        /// Index of the last accepted selection; it starts at -1, so a rejected first choice falls
+        /// back to no selection.
         /// </summary>
-        private int _oldSelectedIndex;
+        private int _oldSelectedIndex = -1;
 
         private IContainer components;
         /// <summary>
@@ -376,9 +376,12 @@ namespace Renridor.CardioGX.UI.Controls.CommonControls
             }
             else
             {
-                // Setting SelectedIndex runs this method again for the restored entry. If that
-                // entry is not itself acceptable, for example index 0 unavailable, the method
-                // keeps calling itself.
+                // Setting SelectedIndex runs this method again for the restored entry. An index
+                // that no longer exists in the list falls back to no selection.
+                if (_oldSelectedIndex >= this.Items.Count)
+                {
+                    _oldSelectedIndex = -1;
+                }
                 this.SelectedIndex = _oldSelectedIndex;
             }
         }
