@@ -65,7 +65,7 @@ namespace Renridor.CardioGX.UI.Controls.CommonControls
         /// <summary>
         /// Gets or sets border style of tab controls.
         /// </summary>
-        [DefaultValue(typeof(ButtonBorderStyle), "None")]
+        [DefaultValue(typeof(ButtonBorderStyle), "Solid")]
         public ButtonBorderStyle BorderStyle
         {
             get { return borderStyle; }
@@ -410,8 +410,6 @@ namespace Renridor.CardioGX.UI.Controls.CommonControls
                 gr.RotateTransform(tabTextAngle);
 
                 r = new Rectangle(-(r.Height >> 1), -(r.Width >> 1), r.Height, r.Width);
-
-                gr.ResetTransform();
             }
 
             // The page's ForeColor is the fallback when the chosen text colour is Empty.
@@ -429,20 +427,35 @@ namespace Renridor.CardioGX.UI.Controls.CommonControls
                     tabTextColor = (active == true) ? paintBrush.Color : Color.FromArgb(inactiveTabAlpha, paintBrush.Color);
                 }
 
-                TextRenderer.DrawText(gr, tp.Text, Font, realTabHeaderRect, tabTextColor);
+                DrawHeaderText(gr, tp.Text, realTabHeaderRect, tabTextColor, sf);
             }
             else
             {
                 // The light copy is drawn first, one pixel down and right, and the dark text on
                 // top, giving the embossed disabled look.
-                TextRenderer.DrawText(gr, tp.Text, Font, new Rectangle((realTabHeaderRect.X + disabledTextOffset), (realTabHeaderRect.Y + disabledTextOffset), realTabHeaderRect.Width, realTabHeaderRect.Height), ControlPaint.LightLight(tp.BackColor));
-                TextRenderer.DrawText(gr, tp.Text, Font, realTabHeaderRect, ControlPaint.Dark(tp.BackColor));
+                DrawHeaderText(gr, tp.Text, new Rectangle((realTabHeaderRect.X + disabledTextOffset), (realTabHeaderRect.Y + disabledTextOffset), realTabHeaderRect.Width, realTabHeaderRect.Height), ControlPaint.LightLight(tp.BackColor), sf);
+                DrawHeaderText(gr, tp.Text, realTabHeaderRect, ControlPaint.Dark(tp.BackColor), sf);
             }
+
+            if (Alignment == TabAlignment.Left || Alignment == TabAlignment.Right)
+                gr.ResetTransform();
 
             // The brush and pen are created per header, so they are disposed after each header is
             // drawn.
             backcolor.Dispose();
             borderPen.Dispose();
+        }
+
+        // TextRenderer ignores rotation, so side tabs draw their text through GDI+.
+        void DrawHeaderText(Graphics gr, string text, Rectangle rect, Color color, StringFormat sf)
+        {
+            if (Alignment == TabAlignment.Left || Alignment == TabAlignment.Right)
+            {
+                using (SolidBrush brush = new SolidBrush(color))
+                    gr.DrawString(text, Font, brush, rect, sf);
+            }
+            else
+                TextRenderer.DrawText(gr, text, Font, rect, color);
         }
 
         /// <summary>
