@@ -139,9 +139,9 @@ namespace Renridor.CardioGX.UI.Controls.Dialogs
             Size btnNoSize = TextRenderer.MeasureText(buttonNoText, this.Font, btnNo.Size, TextFormatFlags.LeftAndRightPadding);
             int length = Math.Max(btnDefaultWidth, Math.Max(btnYesSize.Width+btnPadding, btnNoSize.Width+btnPadding));
             btnYes.Width = btnNo.Width = length; 
-            // This is the midpoint used to place the pair; with Location.X 100 and Width 300 it is
+            // This is the midpoint used to place the pair; with a client width of 400 it is
             // 200, so Yes runs from 195 back toward the left and No starts at 205.
-            int current_pos_x = (Location.X + this.Width) / 2; 
+            int current_pos_x = this.ClientSize.Width / 2; 
             // Only X changes; the vertical positions from the designer are kept.
             btnYes.Location = new Point(current_pos_x - btnMidgap - btnYes.Width, btnYes.Location.Y);
             btnNo.Location = new Point(current_pos_x + btnMidgap, btnNo.Location.Y);
