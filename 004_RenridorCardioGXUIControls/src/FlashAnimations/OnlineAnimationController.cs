@@ -169,7 +169,7 @@ namespace Renridor.CardioGX.UI.Controls.FlashAnimations
         }
 
         /// <summary>
-        /// Unlike session start, this also resets the calorie total and step counter but leaves the
+        /// Unlike session start, this also resets the calorie total but leaves the
         /// five-minute delay timer untouched.
         /// </summary>
         public void ReInitCounters()
@@ -204,6 +204,9 @@ namespace Renridor.CardioGX.UI.Controls.FlashAnimations
             
             allSameZoneAnimation.Stop();
             kCalAnimation.Stop();
+
+            kcalAnimationCounter = 0;
+            prevkcalDivided = 0;
 
             readyToShowSameZoneAnimation = false;
             readyToShowSameZoneAnimationTimer.Stop();
