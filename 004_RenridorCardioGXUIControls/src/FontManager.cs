@@ -127,6 +127,11 @@ namespace Renridor.CardioGX.UI.Controls
         {
             int fontsCount = fonts.Count;
             int typeInt = (byte)type;
+            //design mode keeps only the stand-by font
+            if (privateFontCollection == null)
+            {
+                return fonts[0];
+            }
             Font fontToReturn = SystemFonts.DefaultFont;
             //check if font is alright
             for (int i = 0; i < fontsCount; i++)
