@@ -152,7 +152,7 @@ namespace Renridor.CardioGX.UI.Controls
 
             float x = 0;
             // discover the length of the number string
-            float len = e.Graphics.MeasureString(KcalValue.ToString(), kcalValueFont).Width;
+            float len = e.Graphics.MeasureString(lblKcalValue.Text, kcalValueFont).Width;
 
             // Right-align the number. If it is wider than the control, it starts at the left edge
             // instead.
@@ -170,7 +170,7 @@ namespace Renridor.CardioGX.UI.Controls
                 prevkcalDivided = kcalDivided;
             }
             
-            e.Graphics.DrawString(KcalValue.ToString(), kcalValueFont, kcalValueBrush, x, lblKcalValue.Location.Y);
+            e.Graphics.DrawString(lblKcalValue.Text, kcalValueFont, kcalValueBrush, x, lblKcalValue.Location.Y);
             
         }
 
