@@ -230,9 +230,11 @@ namespace Renridor.CardioGX.UI.Controls
 		private void InitControls()
 		{
 			timer.Interval = showInterval;
+			timer.SynchronizingObject = this;
 			timer.Elapsed += new System.Timers.ElapsedEventHandler(this.timer_Elapsed);
             
 			movingTimer.Interval = movingInterval;
+			movingTimer.SynchronizingObject = this;
             movingTimer.Elapsed += new System.Timers.ElapsedEventHandler(this.movingTimer_Elapsed);
 
             images = new List<Image>();
