@@ -132,6 +132,7 @@ namespace Renridor.CardioGX.Engine.Calculations
             ProcessedCurveData processedData = null;
 
             int samplecount = InDataList.Count;
+            bool tempOnline = _isOnline;
             //false is needed for making the last correction for offline
             _isOnline = false;
 
@@ -149,6 +150,7 @@ namespace Renridor.CardioGX.Engine.Calculations
             processedData = ProcessedData;
 
             Reset();
+            _isOnline = tempOnline;
 
             return processedData;
         }
@@ -256,10 +258,11 @@ namespace Renridor.CardioGX.Engine.Calculations
                 {
                     if (InDataList.Count > 0)
                     {
-                        // Samples left buffered from an earlier corrected pass are flushed,
-                        // uncorrected, before the new sample.
-                        foreach (ExerciseDataSample sampleDB in InDataList)
+                        // Samples left buffered from an earlier corrected pass and not yet emitted
+                        // are flushed, uncorrected, before the new sample.
+                        for (int j = MedianMiddlePoint; j < InDataList.Count; j++)
                         {
+                            ExerciseDataSample sampleDB = InDataList[j];
                             outRRlist.Add(sampleDB);
                             HRbtblist.Add(new ExerciseDataSample(ExerciseDataConvertor.InstantHeartRate(sampleDB.Data), sampleDB.Time));
                             if (UpdateOnlineHRCalculation(sampleDB.Data, sampleDB.Time, false) && _isOnline)
