@@ -44,7 +44,7 @@ namespace Renridor.CardioGX.Engine.Calculations
             // Inner loop indexes exerciseData[j + offset] with j up to data.Count, so exerciseData
             // must hold at least data.Count + offset samples.
             int trainingOffset = data.Count;
-            int maxShift = trainingOffset - exerciseData.Count;
+            int maxShift = exerciseData.Count - trainingOffset;
 
             if (maxShift < 0)
             {
@@ -87,8 +87,8 @@ namespace Renridor.CardioGX.Engine.Calculations
                 }
 
                 ExerciseDataSample sample0 = exerciseData[0];
-                // The whole-millisecond total is passed in the seconds slot of the TimeSpan.
-                DateTime newTime = sample0.Time - new TimeSpan(0, 0, 0, totalms);
+                // The whole-millisecond total is passed in the milliseconds slot of the TimeSpan.
+                DateTime newTime = sample0.Time - new TimeSpan(0, 0, 0, 0, totalms);
 
                 for (int i = 0; i < trainingOffset; i++)
                 {
