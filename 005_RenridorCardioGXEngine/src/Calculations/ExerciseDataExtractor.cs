@@ -135,7 +135,7 @@ namespace Renridor.CardioGX.Engine.Calculations
             foreach (ExerciseDataCollection.PieceIndexes pair in exerciseData.SessionIndexes)
             {
                 // Keeps pieces that touch the range; the start is clamped to 0 and the end to the
-                // piece start plus the range length.
+                // last extracted sample.
                 if (pair.start >= beginPosition || pair.end >= beginPosition)
                 {
                     if (pair.start <= endPosition || pair.end <= endPosition)
@@ -148,9 +148,9 @@ namespace Renridor.CardioGX.Engine.Calculations
                         }
 
                         indexes.end -= beginPosition;
-                        if (indexes.end > indexes.start + endPosition - beginPosition)
+                        if (indexes.end > endPosition - beginPosition)
                         {
-                            indexes.end = indexes.start + endPosition - beginPosition;
+                            indexes.end = endPosition - beginPosition;
                         }
 
                         result.SessionIndexes.Add(indexes);
