@@ -73,12 +73,12 @@ namespace Renridor.CardioGX.Engine
         public static DateTime CutDateTime(DateTime value, TimeCutThreshold timeCutThreshold)
         {
             // Cutting at Days or above leaves Hour through Millisecond at zero, which is valid.
-            // Cutting at Months turns Day into 0 and Years turns Month into 0 too, and DateTime
+            // Cutting at Months sets Day to 1 and Years sets Month to 1 too, because DateTime
             // rejects a zero day or month with ArgumentOutOfRangeException.
             return new DateTime(
                 ((int)timeCutThreshold) <= ((int)TimeCutThreshold.Years) ? value.Year : 0,
-                ((int)timeCutThreshold) <= ((int)TimeCutThreshold.Months) ? value.Month : 0,
-                ((int)timeCutThreshold) <= ((int)TimeCutThreshold.Days) ? value.Day : 0,
+                ((int)timeCutThreshold) <= ((int)TimeCutThreshold.Months) ? value.Month : 1,
+                ((int)timeCutThreshold) <= ((int)TimeCutThreshold.Days) ? value.Day : 1,
                 ((int)timeCutThreshold) <= ((int)TimeCutThreshold.Hours) ? value.Hour : 0,
                 ((int)timeCutThreshold) <= ((int)TimeCutThreshold.Minutes) ? value.Minute : 0,
                 ((int)timeCutThreshold) <= ((int)TimeCutThreshold.Seconds) ? value.Second : 0,
@@ -189,7 +189,8 @@ namespace Renridor.CardioGX.Engine
                     {
                         for (int i = 0; i < propertiesObj1.Length; i++)
                         {
-                            if (!Equals(propertiesObj1[i].GetValue(obj1, null), propertiesObj1[i].GetValue(obj2, null)))
+                            if (propertiesObj1[i].GetIndexParameters().Length == 0 &&
+                                !Equals(propertiesObj1[i].GetValue(obj1, null), propertiesObj1[i].GetValue(obj2, null)))
                             {
                                 return false;
                             }
@@ -394,7 +395,7 @@ namespace Renridor.CardioGX.Engine
                     if (!Boolean.TryParse(ConfigurationManager.AppSettings[ClearHardwareInfoOnStartupKey], out result))
                     {
                         //if parameter missing - save it to the config with default false value
-                        ConfigurationManager.AppSettings[ClearHardwareInfoOnStartupKey] = result.ToString();
+                        UpdateAppSettings(ClearHardwareInfoOnStartupKey, result.ToString());
                         Logger.TraceInformation("ClearHardwareInfoOnStartup parameter updated because it was empty");
                     }
                     return result;
