@@ -485,8 +485,8 @@ namespace Renridor.CardioGX.Engine.DAL
                 return false;
             }
             // Two objects without ids are only equal if they are the same instance, so unsaved
-            // settings are never treated as duplicates. The base hash code is still used, so
-            // objects that are equal by id can hash differently.
+            // settings are never treated as duplicates. Objects with an id hash by that id, so
+            // objects that are equal by id hash alike.
             if (_sessionId == null && temp._sessionId == null)
             {
                 return object.ReferenceEquals(this, temp);
@@ -496,6 +496,10 @@ namespace Renridor.CardioGX.Engine.DAL
 
 		public override int GetHashCode()
 		{
+			if( _sessionId != null )
+			{
+				return _sessionId.Value.GetHashCode();
+			}
 			return base.GetHashCode();
 		}
 
