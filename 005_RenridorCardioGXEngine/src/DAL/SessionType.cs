@@ -469,8 +469,8 @@ namespace Renridor.CardioGX.Engine.DAL
 
         public override int GetHashCode()
         {
-            // Hash is taken from the base class, not from the Id, so it does not follow the
-            // Id-based equality above.
+            // The base class hashes stored instances by Id, which follows the Id-based equality
+            // above.
             return base.GetHashCode();
         }
     }
