@@ -460,7 +460,8 @@ namespace Renridor.CardioGX.Engine.DAL
                 {
                     foreach (var component in Components)
                     {
-                        component.Save(transaction, forceUpdate);
+                        if (component != null)
+                            component.Save(transaction, forceUpdate);
                     }
                 }
 
@@ -505,6 +506,11 @@ namespace Renridor.CardioGX.Engine.DAL
                         OnClassInstanceChanged(this, _lastModification);
                     }
                 }
+                else if (_lastModification == StoredEntityState.Added)
+                {
+                    _id = null;
+                    _state = StoredEntityState.Added;
+                }
                 _lastModification = StoredEntityState.Normal;
             }
         }
@@ -546,7 +552,8 @@ namespace Renridor.CardioGX.Engine.DAL
                     {
                         foreach(var component in Components)
                         {
-                            component.Delete(transaction);
+                            if (component != null)
+                                component.Delete(transaction);
                         }
                     }
 
@@ -579,13 +586,17 @@ namespace Renridor.CardioGX.Engine.DAL
         public override bool Equals(object obj)
         {
             var storedEntity = obj as StoredEntity;
-            if (storedEntity == null)
+            if (storedEntity == null || storedEntity.GetType() != this.GetType())
             {
                 return false;
             }
 
-            // Two entities that were never saved compare equal here when both _removed flags
-            // match, because both identifiers are null.
+            // An entity that was never saved equals only itself; saved entities of the same type
+            // compare by identifier and _removed flag.
+            if (this._id == null)
+            {
+                return ReferenceEquals(this, storedEntity);
+            }
             return Equals(this._id, storedEntity._id)
                 && this._removed == storedEntity._removed;
         }
