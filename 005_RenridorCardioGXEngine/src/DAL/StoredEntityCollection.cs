@@ -154,6 +154,11 @@ namespace Renridor.CardioGX.Engine.DAL
 
                     Clear();
 
+                    if (loadedEntities == null)
+                    {
+                        loadedEntities = new List<StoredEntity>();
+                    }
+
                     foreach (StoredEntity storedEntity in loadedEntities)
                     {
                         // Items are subscribed before they are added, so every stored item reports
