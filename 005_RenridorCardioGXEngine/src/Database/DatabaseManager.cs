@@ -548,8 +548,8 @@ namespace Renridor.CardioGX.Engine.Database
         {
             // Only one connection is ever pooled, so the semaphore lets a single transaction run
             // at a time and other callers block here. A caller waits at most 300000 ms (5 minutes)
-            // before this throws; the slot is given back only by CommitTransaction or
-            // RollbackTransaction.
+            // before this throws; the slot is given back by CommitTransaction or
+            // RollbackTransaction, or below if the connection fails to start the transaction.
             if (!_connectionPoolSemaphore.WaitOne(300000, true))
             {
                 throw new Team2EngineException("Couldn't start a new transaction. There are no free Database connections. Opened transactions count: " + _transactionPool.Count);
@@ -557,12 +557,13 @@ namespace Renridor.CardioGX.Engine.Database
 
             lock (_syncRoot)
             {
+                DbConnection connection = null;
                 try
                 {
                     // Peek comes before Pop so that an empty stack throws
                     // InvalidOperationException here, before anything is removed. That exception,
                     // like the null checks, closes all connections in the handler below.
-                    DbConnection connection = _connectionPool.Peek();
+                    connection = _connectionPool.Peek();
                     if (connection == null)
                         throw new InvalidOperationException("Couldn't start a new transaction. Connection is null");
 
@@ -592,6 +593,11 @@ namespace Renridor.CardioGX.Engine.Database
                 catch (Exception ex)
                 {
                     Logger.HandleException(ex);
+                    if (connection != null && !_connectionPool.Contains(connection))
+                    {
+                        _connectionPool.Push(connection);
+                        _connectionPoolSemaphore.Release();
+                    }
                     throw;
                 }
             }
@@ -636,8 +642,15 @@ namespace Renridor.CardioGX.Engine.Database
                 }
                 catch (InvalidOperationException e)
                 {
-                    new Team2EngineDatabaseException("Couldn't commit closed transaction", e);
                     Logger.HandleException(e);
+                    _connectionPoolSemaphore.Release();
+                    throw new Team2EngineDatabaseException("Couldn't commit closed transaction", e);
+                }
+                catch (SQLiteException ex)
+                {
+                    Logger.HandleException(ex);
+                    _connectionPoolSemaphore.Release();
+                    throw new Team2EngineDatabaseException("Couldn't commit transaction", ex);
                 }
                 catch (SqlException ex)
                 {
@@ -690,8 +703,14 @@ namespace Renridor.CardioGX.Engine.Database
                 }
                 catch (InvalidOperationException e)
                 {
-                    new Team2EngineDatabaseException("Couldn't rollback closed transaction", e);
                     Logger.HandleException(e);
+                    _connectionPoolSemaphore.Release();
+                    throw new Team2EngineDatabaseException("Couldn't rollback closed transaction", e);
+                }
+                catch (SQLiteException ex)
+                {
+                    Logger.HandleException(ex);
+                    _connectionPoolSemaphore.Release();
                 }
                 catch (SqlException ex)
                 {
