@@ -152,9 +152,9 @@ namespace Renridor.CardioGX.Engine.Diagnostics
                 {
                     FileInfo fi = new FileInfo(file);
 
-                    // The date is read at a fixed offset of 10 characters, which fits only a base
-                    // name 9 characters long plus the underscore.
-                    if (int.TryParse(fi.Name.Substring(10, 8), out oldfiledate))
+                    // The date is read just after the base name and the underscore.
+                    int dateOffset = file_name.Length + 1;
+                    if (fi.Name.Length >= dateOffset + 8 && int.TryParse(fi.Name.Substring(dateOffset, 8), out oldfiledate))
                     {
                         if (oldfiledate >= oldestdate)
                         {
