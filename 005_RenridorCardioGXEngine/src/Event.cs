@@ -453,9 +453,8 @@ namespace Renridor.CardioGX.Engine
             {
                 for (int i = _handlers.Count - 1; i >= 0; i--)
                 {
-                    // Handlers from static methods have a null Target and are dropped here, so
-                    // static methods never receive invocations.
-                    if (_handlers[i] == null || _handlers[i].Target == null)
+                    // Handlers from static methods have a null Target by design and are kept.
+                    if (_handlers[i] == null || (_handlers[i].Target == null && !_handlers[i].Method.IsStatic))
                     {
                         _handlers.RemoveAt(i);
                     }
