@@ -820,7 +820,7 @@ namespace Renridor.CardioGX.Engine.Hardware
                                 if (BaseStations[e.Addresses[0].serialNbr] != null)
                                     settableBaseStation = BaseStations[e.Addresses[0].serialNbr];
                                 else
-                                    settableBaseStation = BaseStations.FindByRole("master");
+                                    settableBaseStation = BaseStations.Connected;
                                 using (IInternalDatastoreSession session = DatabaseManager.Instance.CreateDatastoreSession())
                                 {
                                     BaseStations.Connected = settableBaseStation;
@@ -2790,6 +2790,8 @@ namespace Renridor.CardioGX.Engine.Hardware
                     _transmittersSearchActivated = activated;
                     _transmittersSearchUnplug = unplug;
                     _transmittersSearchParameters = parameters;
+                    OnTransmitterConnectionClose -= new EventHandler<TransmitterAddressEventArgs>(SearchTransmittersUnplugHandler);
+                    OnTransmitterStatus -= new EventHandler<TransmitterStatusEventArgs>(OnTransmitterStatusEventHandler);
                     OnTransmitterConnectionClose += new EventHandler<TransmitterAddressEventArgs>(SearchTransmittersUnplugHandler);
                     OnTransmitterStatus += new EventHandler<TransmitterStatusEventArgs>(OnTransmitterStatusEventHandler);
                     CurrentActivity = Activity.Searching;
