@@ -503,7 +503,12 @@ namespace Renridor.CardioGX.Engine.Hardware
 
                 for (int i = 0; i < _lastTask.SkipOnTimeoutCount; i++)
                 {
-                    _lastTask = Dequeue();
+                    Task skipped = Dequeue();
+                    if (skipped == null)
+                    {
+                        break;
+                    }
+                    _lastTask = skipped;
                 }
 
                 if (_lastTask.TaskOnTimeout != null)
@@ -1531,30 +1536,29 @@ namespace Renridor.CardioGX.Engine.Hardware
                         break;
 
                     case TaskType.RefreshAllConnectionsTransmittersInfoRequest:
-                        if (_buffer.BSStatus != null)
+                        if ((_buffer.BSStatus != null) &&
+                            (_buffer.BSStatus.ConnectedTransmitters != null) &&
+                            (_buffer.BSStatus.ConnectedTransmitters.Length > 0) &&
+                            (_buffer.BSStatus.ConnectedTransmitters[0] != null))
                         {
-                            // For each non-null entry, a settings request is queued, followed by a
-                            // status request once its reply arrives. Only the entry at the last
-                            // index reports completion through the refresh callback; the others
-                            // use the no-op SuccessHandler. If the last entry is null, no
-                            // completion is reported.
-                            for (int i = 0; i < _buffer.BSStatus.ConnectedTransmitters.Length; i++)
+                            // For each address in row 0 of ConnectedTransmitters, a settings
+                            // request is queued, followed by a status request once its reply
+                            // arrives. Only the entry at the last index reports completion through
+                            // the refresh callback; the others use the no-op SuccessHandler.
+                            for (int i = 0; i < _buffer.BSStatus.ConnectedTransmitters[0].Length; i++)
                             {
-                                if (_buffer.BSStatus.ConnectedTransmitters[i] != null)
-                                {
-                                    Enqueue(new Task(null,
-                                        TaskType.TransmitterGetSettings, new object[] { _buffer.BSStatus.ConnectedTransmitters[i] },
-                                        TaskType.TransmitterGetSettingsCallback, new object[] { _buffer.BSStatus.ConnectedTransmitters[i] },
+                                Enqueue(new Task(null,
+                                    TaskType.TransmitterGetSettings, new object[] { _buffer.BSStatus.ConnectedTransmitters[0][i] },
+                                    TaskType.TransmitterGetSettingsCallback, new object[] { _buffer.BSStatus.ConnectedTransmitters[0][i] },
+                                    null,
+                                    new Task(null,
+                                        TaskType.TransmitterGetStatus, new object[] { _buffer.BSStatus.ConnectedTransmitters[0][i] },
+                                        TaskType.TransmitterGetStatusCallback, new object[] { _buffer.BSStatus.ConnectedTransmitters[0][i] },
                                         null,
-                                        new Task(null,
-                                            TaskType.TransmitterGetStatus, new object[] { _buffer.BSStatus.ConnectedTransmitters[i] },
-                                            TaskType.TransmitterGetStatusCallback, new object[] { _buffer.BSStatus.ConnectedTransmitters[i] },
-                                            null,
-                                            (i == (_buffer.BSStatus.ConnectedTransmitters.Length - 1)) ? _buffer.RefreshConnectionsCallback : SuccessHandler,
-                                            _buffer.RefreshConnectionsCallback),
-                                        _buffer.RefreshConnectionsCallback
-                                        ));
-                                }
+                                        (i == (_buffer.BSStatus.ConnectedTransmitters[0].Length - 1)) ? _buffer.RefreshConnectionsCallback : SuccessHandler,
+                                        _buffer.RefreshConnectionsCallback),
+                                    _buffer.RefreshConnectionsCallback
+                                    ));
                             }
                         }
                         break;
@@ -1674,6 +1678,7 @@ namespace Renridor.CardioGX.Engine.Hardware
                 // Cached results are dropped before the reset, so no task built after reconnecting
                 // reads data from the old connection.
                 _buffer = new Buffer();
+                _tranismittersRequestBlocklist.Clear();
                 _serviceHandler.ConnectionsReset();
 
                 _serviceHandler.Reconnect();
