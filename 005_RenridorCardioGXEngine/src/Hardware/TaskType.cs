@@ -144,7 +144,7 @@ namespace Renridor.CardioGX.Engine.Hardware
         TransmitterGetTeamListCallback           = _resultFromTransmitter + 49,// == 49;
 
         // device notifications (actively called both sides)
-        TransmitterTimeSyncCallback              = _directionResult       + 50,// == 50;
+        TransmitterTimeSyncCallback              = _resultFromTransmitter + 50,// == 50;
         #endregion
 
         #region Dongle commands
