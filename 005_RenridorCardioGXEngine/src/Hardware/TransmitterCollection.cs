@@ -67,7 +67,10 @@ namespace Renridor.CardioGX.Engine.Hardware
 		{
 			get
 			{
-				return Common.GetUnregistered(_items).ConvertAll<ITransmitter>(Transmitter.ConvertFromStoredEntity);
+				lock (SyncRoot)
+				{
+					return Common.GetUnregistered(_items).ConvertAll<ITransmitter>(Transmitter.ConvertFromStoredEntity);
+				}
 			}
 		}
 
