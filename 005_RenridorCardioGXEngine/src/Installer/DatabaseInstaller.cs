@@ -40,7 +40,11 @@ namespace Renridor.CardioGX.Engine.Installer
                 catch (Exception ex)
                 {
                     Logger.HandleException(ex);
-                    //do nothing database may not exist and throws exception
+                    //an empty database file has no version yet, otherwise stop here
+                    if (new FileInfo(databaseName).Length > 0)
+                    {
+                        throw new Team2EngineDatabaseInstallationException("Can't read database version", ex);
+                    }
                 }
             }
             //upgrade database
