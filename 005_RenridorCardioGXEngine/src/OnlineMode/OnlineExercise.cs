@@ -613,10 +613,18 @@ namespace Renridor.CardioGX.Engine.OnlineMode
 				}
 
 				if (onlineExercise._exerciseEffectiveDataHR1 != null)
+				{
+					if (this._exerciseEffectiveDataHR1 == null)
+						this._exerciseEffectiveDataHR1 = new ExerciseDataCollection(ExerciseDataType.HR_1);
 					this._exerciseEffectiveDataHR1.AddRange(onlineExercise._exerciseEffectiveDataHR1);
+				}
 
 				if (onlineExercise._exerciseEffectiveDataRR != null)
+				{
+					if (this._exerciseEffectiveDataRR == null)
+						this._exerciseEffectiveDataRR = new ExerciseDataCollection(ExerciseDataType.RR);
 					this._exerciseEffectiveDataRR.AddRange(onlineExercise._exerciseEffectiveDataRR);
+				}
 
 				this._isSetTransmitterHeaderTimeDiffAtSturtUp = onlineExercise._isSetTransmitterHeaderTimeDiffAtSturtUp;
 				this._isTransmitterFileStartTimeReceived = onlineExercise._isTransmitterFileStartTimeReceived;
@@ -1363,6 +1371,7 @@ namespace Renridor.CardioGX.Engine.OnlineMode
 				_playerSportZones = _player.PlayerSportZoneSet(_sessionSportZones); // set the _playerSportZones variable first!
 
 				InitKCalCalculator(); // always init because is being controlled by AllowKCalAndTLCalculation()
+				InitTrainingLoadCalculator();
 
 				ExerciseDataCollection dataRR = ExerciseDataConvertor.OnlineExerciseDataToExerciseDataCollection(_dataToShowRR, ExerciseDataType.RR);
 				ExerciseDataCollection dataHR = ExerciseDataConvertor.OnlineExerciseDataToExerciseDataCollection(_dataToShowHR, ExerciseDataType.HR_1);
