@@ -511,10 +511,11 @@ namespace Renridor.CardioGX.Engine.OnlineMode
         {
             // The state fields are read without a lock. A flush racing a state change may send one
             // extra batch or skip one.
-            if (_dataToUIContainer != null && _dataToUIContainer.Count > 0 && OnOnlineDataToUIReady != null &&
+            if (_dataToUIContainer != null && OnOnlineDataToUIReady != null &&
                 _state != OnlineModeManagerState.Disconnecting && _state != OnlineModeManagerState.Disconnected && _session_stopped == false)
             {
-                OnOnlineDataToUIReady(this, new OnlineDataToUIContainerEventArgs(_dataToUIContainer.Data));
+                if (_dataToUIContainer.Count > 0)
+                    OnOnlineDataToUIReady(this, new OnlineDataToUIContainerEventArgs(_dataToUIContainer.Data));
 
                 List<ulong> deviceAddresses = new List<ulong>();
                 List<bool> transmittersConnected = new List<bool>();
@@ -1690,8 +1691,8 @@ namespace Renridor.CardioGX.Engine.OnlineMode
         }
 
         /// <summary>
-        /// Only Recording can stop, and any other state returns false. A null session throws at the
-        /// second TimeEnd write, which is then wrapped in Team2EngineOnlineModeException.
+        /// Only Recording can stop, and any other state returns false. A failure while stopping is
+        /// wrapped in Team2EngineOnlineModeException.
         /// </summary>
         private bool StopCore(DateTime stopTime)
         {
@@ -1705,7 +1706,8 @@ namespace Renridor.CardioGX.Engine.OnlineMode
                         _trainingSessionPrivate.TimeEnd = stopTime;
                     OnlineSessionMarker stoppingMarker = new OnlineSessionMarker(stopTime, "Session stopped", _trainingSessionPrivate, OnlineSessionMarkerType.SessionStop);
                     AddOnlineMarkerToPlayers(stoppingMarker);
-                    _trainingSessionPrivate.TimeEnd = stopTime;
+                    if (_trainingSessionPrivate != null)
+                        _trainingSessionPrivate.TimeEnd = stopTime;
 
                     _state = OnlineModeManagerState.Connected;
 
