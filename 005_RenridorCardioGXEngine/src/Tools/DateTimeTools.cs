@@ -202,8 +202,8 @@ namespace Renridor.CardioGX.Engine.Tools
                 intervalTemp = intervalTemp / 10;
                 second = (int)intervalTemp % 60;
                 intervalTemp = intervalTemp / 60;
-                minute = ((int)intervalTemp % 360) / 60;
-                intervalTemp = intervalTemp / 360;
+                minute = (int)intervalTemp % 60;
+                intervalTemp = intervalTemp / 60;
 
                 hour = (int)intervalTemp;
             }
