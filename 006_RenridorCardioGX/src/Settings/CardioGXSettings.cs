@@ -370,6 +370,11 @@ namespace Renridor.CardioGX.Settings
             get { return _ftpHost; }
             set 
             {
+                if (value.Contains("://"))
+                {
+                    value = value.Substring(value.IndexOf("://") + 3);
+                }
+
                 if (value.Contains("/"))
                 {
                     value = value.Remove(value.IndexOf("/"));
