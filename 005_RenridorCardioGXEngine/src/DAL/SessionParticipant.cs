@@ -352,7 +352,7 @@ namespace Renridor.CardioGX.Engine.DAL
 
 		public override int GetHashCode()
 		{
-			return base.GetHashCode();
+			return _sessionId.GetHashCode() ^ _exerciserId.GetHashCode();
 		}
 		#endregion
 	}

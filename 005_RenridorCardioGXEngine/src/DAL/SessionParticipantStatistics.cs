@@ -523,8 +523,8 @@ namespace Renridor.CardioGX.Engine.DAL
 		}
 		#endregion
 		/// <summary>
-		/// Two objects are equal when session id and exerciser id match, but GetHashCode uses the
-		/// base hash, so equal objects can hash differently in dictionaries.
+		/// Two objects are equal when session id and exerciser id match, and GetHashCode uses the
+		/// same pair, so equal objects hash alike in dictionaries.
 		/// </summary>
 		public override bool Equals( object obj )
 		{
@@ -539,7 +539,7 @@ namespace Renridor.CardioGX.Engine.DAL
 
 		public override int GetHashCode()
 		{
-			return base.GetHashCode();
+			return _sessionId.GetHashCode() ^ _exerciserId.GetHashCode();
 		}
 
 	}
