@@ -101,6 +101,26 @@ namespace CardioGX.Tests
         }
 
         [Fact]
+        public void AnExerciserWhoseFirstSaveWasRolledBackIsStoredByTheNextSave()
+        {
+            string nickname = "Rolled back " + Guid.NewGuid();
+            Engine.Start();
+            IExerciserCollection exercisers = MMU.StoredEntityFactory.CreateExerciserCollection();
+            NewExerciser(exercisers, nickname, 180);
+            // A session disposed without Ok rolls its transaction back.
+            using (IDatastoreSession session = MMU.Changes.CreateDatastoreSession())
+                session.Save(exercisers);
+            Engine.Run(session => session.Save(exercisers));
+
+            Assert.True(Engine.Run(session =>
+            {
+                IExerciserCollection loaded = MMU.StoredEntityFactory.CreateExerciserCollection();
+                session.Load(loaded);
+                return loaded.Any(e => e.Nickname == nickname);
+            }));
+        }
+
+        [Fact]
         public void SessionAndParticipantStatisticsAreStoredAndReadBack()
         {
             long sessionId = 0, exerciserId = 0;
