@@ -73,7 +73,7 @@ namespace Renridor.CardioGX.UI.SessionTool
                 Logger.HandleException(e);
             }
             LogWriter.FinishLog();
-            Renridor.CardioGX.Engine.Diagnostics.LogWriter2.FinishLog();
+            Renridor.CardioGX.Engine.Diagnostics.SettingsLogWriter.FinishLog();
         }
 
         /// <summary>

@@ -118,8 +118,8 @@ namespace Renridor.CardioGX.Settings
 
             if (!_initialized)
             {
-                Engine.Diagnostics.LogWriter2.Initialize("settings.log", Path.GetFullPath(_logsDirectory));
-                Engine.Diagnostics.LogWriter2.AddMessage("Os version: " + Environment.OSVersion.Version.ToString() +
+                Engine.Diagnostics.SettingsLogWriter.Initialize("settings.log", Path.GetFullPath(_logsDirectory));
+                Engine.Diagnostics.SettingsLogWriter.AddMessage("Os version: " + Environment.OSVersion.Version.ToString() +
 
                     "; App version: " + System.Reflection.Assembly.GetExecutingAssembly().GetName().Version +
 

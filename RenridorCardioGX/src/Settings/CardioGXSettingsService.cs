@@ -85,7 +85,7 @@ namespace Renridor.CardioGX.Settings
                     {
                         string message = "CardioGXSettingsService: Failed to load settings from file. Reason: " + e.ToString();
                         Console.WriteLine(message);
-                        Engine.Diagnostics.LogWriter2.AddMessage(message);
+                        Engine.Diagnostics.SettingsLogWriter.AddMessage(message);
 
                         // delete old settings and create new ones
                         needFix = true;
@@ -100,13 +100,13 @@ namespace Renridor.CardioGX.Settings
             }
             else
             {
-                Engine.Diagnostics.LogWriter2.AddMessage("CardioGXSettingsService: File not exists, create default: " + SETTINGS_FILE_NAME);
+                Engine.Diagnostics.SettingsLogWriter.AddMessage("CardioGXSettingsService: File not exists, create default: " + SETTINGS_FILE_NAME);
                 SaveGalaxySettings(nextSettings);
             }
 
             if (nextSettings.FixateDataDirectory(AppHomeDirectory))
             {
-                Engine.Diagnostics.LogWriter2.AddMessage("CardioGXSettingsService: Fix data directory: " + AppHomeDirectory);
+                Engine.Diagnostics.SettingsLogWriter.AddMessage("CardioGXSettingsService: Fix data directory: " + AppHomeDirectory);
                 SaveGalaxySettings(nextSettings);
             }
 
@@ -138,7 +138,7 @@ namespace Renridor.CardioGX.Settings
                 {
                     string message = "CardioGXSettingsService: failed to save settings to file. Reason: " + e.ToString();
                     Console.WriteLine(message);
-                    Engine.Diagnostics.LogWriter2.AddMessage(message);
+                    Engine.Diagnostics.SettingsLogWriter.AddMessage(message);
                     throw;
                 }
             }

@@ -5,7 +5,7 @@ using System.IO;
 
 namespace Renridor.CardioGX.Engine.Diagnostics
 {
-    public static class LogWriter2
+    public static class SettingsLogWriter
     {
         const int fileSizeMax = 5242880;
         static Queue<string> messages = new Queue<string>();
@@ -56,7 +56,7 @@ namespace Renridor.CardioGX.Engine.Diagnostics
         }
 
 
-        static LogWriter2()
+        static SettingsLogWriter()
         {
             writerThread = new Thread(new ThreadStart(WriteMessage));
             writerThread.Start();
