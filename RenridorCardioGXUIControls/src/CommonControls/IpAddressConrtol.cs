@@ -58,10 +58,7 @@ namespace Renridor.CardioGX.UI.Controls.CommonControls
             set
             {
                 ip = value;
-                txtFirstOctet.Text = ip.FirstOctet.ToString();
-                txtSecondOctet.Text = ip.SecondOctet.ToString();
-                txtThirdOctet.Text = ip.ThirdOctet.ToString();
-                txtFourthOctet.Text = ip.FourthOctet.ToString();
+                ShowIpAddress();
             }
         }
         /// <summary>
@@ -113,10 +110,17 @@ namespace Renridor.CardioGX.UI.Controls.CommonControls
         #region Methods
         private void IpAddressConrtol_OnLoad(object sender, System.EventArgs e)
         {
-            // The error text and the starting values are pushed into the octet boxes only here,
+            // The error text is pushed into the octet boxes only here, with the stored address,
             // once per Load; later changes to WrongValueText do not reach the boxes.
             txtFirstOctet.WrongValueText = txtSecondOctet.WrongValueText = txtThirdOctet.WrongValueText = txtFourthOctet.WrongValueText = wrongValueText;
 
+            ShowIpAddress();
+        }
+        /// <summary>
+        /// Shows the stored address in the four octet boxes.
+        /// </summary>
+        private void ShowIpAddress()
+        {
             txtFirstOctet.Text = IpAdr.FirstOctet.ToString();
             txtSecondOctet.Text = IpAdr.SecondOctet.ToString();
             txtThirdOctet.Text = IpAdr.ThirdOctet.ToString();
