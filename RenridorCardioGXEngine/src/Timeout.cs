@@ -23,6 +23,8 @@ namespace Renridor.CardioGX.Engine
 		private System.EventHandler<EventArgs> _timeoutCallback;
 		private int _timeout;
 		private bool _loop;
+		private bool _disposed;
+		private readonly object _sync = new object();
 
 		public Timeout( int timeout, System.EventHandler<EventArgs> timeoutCallback, bool loop )
 		{
@@ -49,12 +51,18 @@ namespace Renridor.CardioGX.Engine
 		public void Continue( int timeout )
 		{
 			// Replacing the timer cancels any pending tick. The new value also becomes the one
-			// used by later Continue() calls.
-			_timer.Dispose();
+			// used by later Continue() calls. After Dispose no new timer is made.
+			lock( _sync )
+			{
+				if( _disposed )
+					return;
 
-			_timeout = timeout;
+				_timer.Dispose();
+
+				_timeout = timeout;
 			
-			_timer = new System.Threading.Timer( TimeoutCallbackHandler, null, _timeout, 0 );
+				_timer = new System.Threading.Timer( TimeoutCallbackHandler, null, _timeout, 0 );
+			}
 		}
 
 		/// <summary>
@@ -62,9 +70,13 @@ namespace Renridor.CardioGX.Engine
 		/// </summary>
 		public void Dispose()
 		{
-			if( _timer != null )
+			lock( _sync )
 			{
-				_timer.Dispose();
+				_disposed = true;
+				if( _timer != null )
+				{
+					_timer.Dispose();
+				}
 			}
 		}
 

@@ -170,4 +170,24 @@ namespace CardioGX.Tests
             Assert.NotEmpty(heartRates);
         }
     }
+
+    public class TimeoutTests
+    {
+        [Fact]
+        public void ALoopingTimeoutStopsTickingOnceDisposed()
+        {
+            int ticks = 0;
+            for (int i = 0; i < 50; i++)
+            {
+                var timeout = new Renridor.CardioGX.Engine.Timeout(1, (sender, e) => Interlocked.Increment(ref ticks), true);
+                Thread.Sleep(5);
+                timeout.Dispose();
+            }
+            Thread.Sleep(200);
+            int settled = ticks;
+            Thread.Sleep(300);
+
+            Assert.Equal(settled, ticks);
+        }
+    }
 }
