@@ -61,12 +61,12 @@ namespace Renridor.Team2.Communication {
 		protected void Complete (bool completedSynchronously, Exception exception)
 		{
 			lock (locker) {
+				completed_synchronously = completedSynchronously;
+				exc = exception;
 				done = true;
 				if (handle != null)
 					handle.Set ();
 			}
-			completed_synchronously = completedSynchronously;
-			exc = exception;
 
 			// The callback runs after the handle is set; any exception it throws is swallowed so
 			// completion itself cannot fail.
