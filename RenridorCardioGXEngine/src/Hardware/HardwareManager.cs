@@ -2195,10 +2195,9 @@ namespace Renridor.CardioGX.Engine.Hardware
 
                             // Settings are re-applied on a charger transition, when no settings
                             // are known, or when the transmitter clock differs from now by more
-                            // than one minute. Minutes is the minute component of the TimeSpan and
-                            // not the total, so a difference of exactly one hour reads as 0.
+                            // than one minute.
                             if (isChargerStateChanged || (transmitter.Settings == null) || ((transmitter.ApplyingTxSettings == false) &&
-                                (Math.Abs(DateTime.Now.Subtract(transmitter.Settings.datetime).Minutes) > 1)))
+                                (Math.Abs(DateTime.Now.Subtract(transmitter.Settings.datetime).TotalMinutes) > 1)))
                             {
                                 if (transmitter.IsInCharger)
                                 {
@@ -2241,11 +2240,11 @@ namespace Renridor.CardioGX.Engine.Hardware
                     {
                         if (transmitter.Address > 0)
                         {
-                            // The same minute-component rule applies: settings whose timestamp is
-                            // off by two to fifty-nine minutes are treated as changed even if
-                            // every field matches.
+                            // The same one-minute rule applies: settings whose timestamp is off
+                            // by more than a minute are treated as changed even if every field
+                            // matches.
                             if ((!Common.Equals(transmitter.Settings, e.Settings))
-                                || (Math.Abs(DateTime.Now.Subtract(e.Settings.datetime).Minutes) > 1)
+                                || (Math.Abs(DateTime.Now.Subtract(e.Settings.datetime).TotalMinutes) > 1)
                                 )
                             {
                                 transmitter.Settings = e.Settings;
@@ -2272,7 +2271,7 @@ namespace Renridor.CardioGX.Engine.Hardware
                                     else
                                     {
                                         if (transmitter.IsRegistered && (transmitter.ApplyingTxSettings == false) &&
-                                            (Math.Abs(DateTime.Now.Subtract(e.Settings.datetime).Minutes) > 1) && (transmitter.Status != null) && (transmitter.Status.inCharger))
+                                            (Math.Abs(DateTime.Now.Subtract(e.Settings.datetime).TotalMinutes) > 1) && (transmitter.Status != null) && (transmitter.Status.inCharger))
                                         {
                                             TransmitterApplySettings(transmitter as ITransmitterReadOnly);
                                         }
