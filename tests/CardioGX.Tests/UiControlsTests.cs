@@ -6,6 +6,7 @@ using System.Windows.Forms;
 using Renridor.CardioGX.Engine;
 using Renridor.CardioGX.UI.Controls;
 using Renridor.CardioGX.UI.Controls.Dialogs;
+using Renridor.CardioGX.UI.Controls.UserControls;
 using Renridor.CardioGX.UI.SessionTool.SelectSession;
 using Xunit;
 
@@ -57,6 +58,17 @@ namespace CardioGX.Tests
 
             Assert.Equal(BaseStationConnectionState.Ok, page.BaseStationConnectionState);
             Assert.Contains(All(page), c => c.Text == "Next");
+        }
+
+        [Fact]
+        public void SportZoneKeepsTheLowValueTheUserStepsToWithNoOneListening()
+        {
+            var zone = new SportZone();
+            zone.ReInit("Hard", Color.Red, SportZone.SportZoneValueType.HR, 100, 90, 80);
+
+            All(zone).OfType<System.Windows.Forms.NumericUpDown>().Single(n => n.Value == 80).DownButton();
+
+            Assert.Equal(79, zone.SportZoneLowValue);
         }
 
         [Fact]

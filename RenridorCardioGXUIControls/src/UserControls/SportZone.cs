@@ -257,12 +257,12 @@ namespace Renridor.CardioGX.UI.Controls.UserControls
         /// <param name="e">An <see cref="EventArgs"/> that contains the event data</param>
         private void nudSportZoneLowValue_ValueChanged(object sender, NumericUpDownEventArgs e)
         {
-            // _sportZoneLowValue follows the control only here, so user edits made with no
-            // LowValueChanged subscriber, or during init or the ZoneInUse setter, leave
-            // SportZoneLowValue unchanged.
+            // _sportZoneLowValue follows the control only here, so changes made during init or
+            // the ZoneInUse setter leave SportZoneLowValue unchanged.
+            if (!_inInit && !disableZoneInUseEvents)
+                _sportZoneLowValue = (int)nudSportZoneLowValue.Value;
             if (LowValueChanged != null && !_inInit && !disableZoneInUseEvents)
             {
-                _sportZoneLowValue = (int)nudSportZoneLowValue.Value;
                 IntegerValueEventArgs eventArgs = new IntegerValueEventArgs(e.OldValue, e.NewValue);
                 LowValueChanged(this, eventArgs);
             }
