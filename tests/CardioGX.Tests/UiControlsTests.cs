@@ -61,6 +61,21 @@ namespace CardioGX.Tests
         }
 
         [Fact]
+        public void NumericUpDownRaisesValueChangedOnceForEachUserChangeAndNotForCode()
+        {
+            var upDown = new Renridor.CardioGX.UI.Controls.CommonControls.NumericUpDown();
+            int raised = 0;
+            upDown.ValueChanged += (sender, e) => raised++;
+
+            upDown.Value = 5;
+            Assert.Equal(0, raised);
+            upDown.UpButton();
+            upDown.Controls[1].Text = "9";
+            Assert.Equal(9, upDown.Value);
+            Assert.Equal(2, raised);
+        }
+
+        [Fact]
         public void SportZoneKeepsTheLowValueTheUserStepsToWithNoOneListening()
         {
             var zone = new SportZone();

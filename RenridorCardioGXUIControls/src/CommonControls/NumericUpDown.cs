@@ -15,12 +15,38 @@ namespace Renridor.CardioGX.UI.Controls.CommonControls
         /// </summary>
         private System.ComponentModel.IContainer components = null;
 
+        private bool _buttonPressed;
+
         public NumericUpDown()
         {
             // Forwards every text change of the child control at index 1 as ValueChanged, but only
             // while UserEdit is set, so text changes made while UserEdit is false raise nothing
             // through this handler.
-            this.Controls[1].TextChanged += (sender, e) => { if (UserEdit) OnValueChanged(new System.EventArgs()); };
+            this.Controls[1].TextChanged += (sender, e) => { if (UserEdit) base.OnValueChanged(new System.EventArgs()); };
+        }
+
+        public override void UpButton()
+        {
+            _buttonPressed = true;
+            base.UpButton();
+            _buttonPressed = false;
+        }
+
+        public override void DownButton()
+        {
+            _buttonPressed = true;
+            base.DownButton();
+            _buttonPressed = false;
+        }
+
+        /// <summary>
+        /// Passes on only the step made by the up and down buttons, arrow keys or mouse wheel: a value
+        /// assigned in code, or typed text taken as the value, raises nothing here.
+        /// </summary>
+        protected override void OnValueChanged(EventArgs e)
+        {
+            if (_buttonPressed && !UserEdit)
+                base.OnValueChanged(e);
         }
 
         /// <summary>
