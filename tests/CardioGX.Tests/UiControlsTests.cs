@@ -61,6 +61,15 @@ namespace CardioGX.Tests
         }
 
         [Fact]
+        public void SelectPagePlaysTheAnimationInTheSettingsLanguage()
+        {
+            var page = new PageSelectSession();
+            page.PlayAnimation("intro.swf");
+
+            Assert.StartsWith("intro.swf?lan=", All(page).OfType<AxShockwaveFlashObjects.AxShockwaveFlash>().Single().Movie);
+        }
+
+        [Fact]
         public void NumericUpDownRaisesValueChangedOnceForEachUserChangeAndNotForCode()
         {
             var upDown = new Renridor.CardioGX.UI.Controls.CommonControls.NumericUpDown();

@@ -124,7 +124,6 @@ namespace Renridor.CardioGX.UI.SessionTool.SelectSession
         public void PlayAnimation(string fileName)
         {
             flashPlayer.LoadMovie(0, String.Format("{0}?lan={1}", fileName, CardioGXSettingsService.Settings.CurrentCulture));
-            flashPlayer.LoadMovie(0, fileName);
             flashPlayer.Play();
         }
 
