@@ -260,11 +260,13 @@ namespace Renridor.CardioGX.UI.Controls.UserControls
             // _sportZoneLowValue follows the control only here, so changes made during init or
             // the ZoneInUse setter leave SportZoneLowValue unchanged.
             if (!_inInit && !disableZoneInUseEvents)
-                _sportZoneLowValue = (int)nudSportZoneLowValue.Value;
-            if (LowValueChanged != null && !_inInit && !disableZoneInUseEvents)
             {
-                IntegerValueEventArgs eventArgs = new IntegerValueEventArgs(e.OldValue, e.NewValue);
-                LowValueChanged(this, eventArgs);
+                _sportZoneLowValue = (int)nudSportZoneLowValue.Value;
+                if (LowValueChanged != null)
+                {
+                    IntegerValueEventArgs eventArgs = new IntegerValueEventArgs(e.OldValue, e.NewValue);
+                    LowValueChanged(this, eventArgs);
+                }
             }
         }
 
